@@ -1,0 +1,23 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input.Touch;
+
+using RENNONEX.Core.Interfaces;
+using RENNONEX.Core.Widgets;
+using RENNONEX.Core.Extensions;
+
+
+
+
+namespace RENNONEX.Core.Objects
+{
+	internal enum LadderItemType
+	{
+		/// <summary>
+		/// Number items show a value; Playoff items mark the playoff step.
+		/// </summary>
+		Number,
+		Playoff
+	}
+}
