@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input.Touch;
 using Microsoft.Xna.Framework.Graphics;
 
-using RENNONEX.Core.Extensions;
 using CashSpin.Objects;
 
 

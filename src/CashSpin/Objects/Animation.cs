@@ -114,7 +114,7 @@ namespace CashSpin.Objects
 				// 8 = 5. A frame count of zero throws.
 				animationIndex = (int)(time * (float)animationFramesPerSecond) % animationFrameCount;
 				totalAnimationFrames += (int)((time * (float)animationFramesPerSecond / (float)AnimationFrameCount));
-				if (animationType == AnimationType.Once)
+				if (animationType == AnimationType.RunOnce)
 				{
 					// A Once animation ends when the index wraps to a lower value, then shows
 					// index AnimationFrameCount as its final frame.

@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using RENNONEX.Core.Interfaces;
-using RENNONEX.Core.State;
 using RENNONEX.Core.Widgets;
 
 namespace CashSpin.Objects

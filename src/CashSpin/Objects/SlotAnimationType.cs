@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Input.Touch;
 using RENNONEX.Core.Widgets;
 using RENNONEX.Core.Interfaces;
 using RENNONEX.Core.Animation;
-using RENNONEX.Core.Extensions;
 
 
 

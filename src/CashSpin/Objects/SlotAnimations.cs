@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using RENNONEX.Core.Interfaces;
 using RENNONEX.Core.SpriteBatchExt;
-using RENNONEX.Core.State;
 using RENNONEX.Core.Widgets;
 using SpriteSheetRuntime;
 
@@ -148,11 +147,10 @@ namespace CashSpin.Objects
 
                         slotLines[line].SetAnimation(slot, true);
 
-                        // For lines below 27 the symbol index only advances on animated cells. For
-                        // lines 27 and up it advances on every cell, including skipped ones. For
-                        // example, with cells [wild, A, A] on line 27, symbol reaches index 1 at
-                        // the first A.
-                        if (winLine.Line < 27) // first 27 are paylines other winlines has wild line at first so can't count array for symbol
+                        // For the paylines 1 to 27 the symbol index only advances on animated
+                        // cells. For the win lines after them it advances on every cell, including
+                        // skipped ones.
+                        if (winLine.Line <= 27) // first 27 are paylines other winlines has wild line at first so can't count array for symbol
                             symbol++;
 
 
@@ -162,7 +160,7 @@ namespace CashSpin.Objects
                         slotLines[line].SetAnimation(slot, false);
 
 
-                    if (winLine.Line >= 27) // first 27 are paylines other winlines has wild line at first so can't count array for symbol
+                    if (winLine.Line > 27) // first 27 are paylines other winlines has wild line at first so can't count array for symbol
                         symbol++;
 
                 } // for slotMap

@@ -10,7 +10,6 @@ using SpriteSheetRuntime;
 using RENNONEX.Core;
 using RENNONEX.Core.Animation;
 using RENNONEX.Core.Interfaces;
-using RENNONEX.Core.Particles;
 using RENNONEX.Core.RNG;
 using RENNONEX.Core.SpriteBatchExt;
 using RENNONEX.Core.Timer;

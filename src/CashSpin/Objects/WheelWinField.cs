@@ -6,7 +6,6 @@ using RENNONEX.Core.Interfaces;
 using RENNONEX.Core.SpriteBatchExt;
 using RENNONEX.Core.UI2;
 using RENNONEX.Core.Widgets;
-using RENNONEX.Core.Content;
 
 namespace CashSpin.Objects
 {

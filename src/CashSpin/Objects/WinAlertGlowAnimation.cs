@@ -1,6 +1,5 @@
 using System;
 using CashSpin.Reels;
-using CashSpin.RoundState;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;

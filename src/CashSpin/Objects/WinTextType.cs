@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 
-using RENNONEX.Core.Extensions;
 using RENNONEX.Core.Interfaces;
 using RENNONEX.Core.Widgets;
 using RENNONEX.Core.Animation;

@@ -271,11 +271,16 @@ namespace CashSpin.Reels
                         int stop = stops[i];
                         spriteBatch.Draw(slotMachine.SheetSymbols.Texture, realPosition,
                             slotMachine.SheetSymbols.SourceRectangle(stop), FadeColor);
-
-                        if (!light[i]) DrawLight(spriteBatch, i, false);
                     }
 
                     realPosition.Y += ReelInfo.Height;
+                }
+
+                // light and animated are indexed by payline row, which SlotY places over the rows
+                // drawn above, so the dimming follows them.
+                for (int i = 0; i < 3; i++)
+                {
+                    if (!animated[i] && !light[i]) DrawLight(spriteBatch, i, false);
                 }
 
                 base.Draw(spriteBatch);
@@ -354,8 +359,26 @@ namespace CashSpin.Reels
             light[index] = value;
         }
 
+        /// <summary>
+        /// Dims the symbol in payline row slot. On a reel resting on the row line the middle row is
+        /// the gap between two symbols and has nothing to dim.
+        /// </summary>
         public void DrawLight(SpriteBatch batch, int slot, bool batchDraw)
         {
+            if (!blank && slot == 1) return;
+
+            int row = (!blank && slot == 0) ? 1 : slot;
+
+            if (batchDraw) batch.Begin(samplerState: null, depthStencilState: slotMachine.StencilTexture);
+            try
+            {
+                batch.Draw(slotMachine.SheetSymbols.Texture, new Vector2(SlotX, SlotY(slot)),
+                    slotMachine.SheetSymbols.SourceRectangle(stops[row]), Color.Black * 0.6f * transitionPosition);
+            }
+            finally
+            {
+                if (batchDraw) batch.End();
+            }
         }
 
         protected void GenerateSlots()

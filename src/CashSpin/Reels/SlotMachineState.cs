@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Content;
 using RENNONEX.Core.Widgets;
 using RENNONEX.Core.Interfaces;
 using RENNONEX.Core.Animation;
-using RENNONEX.Core.Extensions;
 
 
 

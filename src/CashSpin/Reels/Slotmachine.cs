@@ -924,12 +924,13 @@ namespace CashSpin.Reels
         protected void InitRenderStateObjects()
         {       
             // Stencil-write pass: the Never compare means the mask quad never reaches the color
-            // buffer, but StencilPass is Replace, so the reference value 1 is written into the
-            // stencil wherever the quad is drawn.
+            // buffer; the failed test takes StencilFail, Replace, so the reference value 1 is
+            // written into the stencil wherever the quad is drawn.
             stencilMask = new DepthStencilState();
             stencilMask.StencilEnable = true;
             stencilMask.StencilFunction = CompareFunction.Never;
             stencilMask.StencilPass = StencilOperation.Replace;
+            stencilMask.StencilFail = StencilOperation.Replace;
             stencilMask.ReferenceStencil = 1;
 
             // Stencil-test pass: only pixels whose stencil already equals 1 are drawn, and Keep

@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using RENNONEX.Core.Animation;
-using RENNONEX.Core.Extensions;
 using RENNONEX.Core.Interfaces;
 using CashSpin.Core.Particles;
 using RENNONEX.Core.SpriteBatchExt;

@@ -6,8 +6,6 @@ using Microsoft.Xna.Framework.Input;
 
 using RENNONEX.Core.Animation;
 using RENNONEX.Core.Interfaces;
-using RENNONEX.Core.Particles;
-using RENNONEX.Core.Profiles;
 using RENNONEX.Core.SpriteBatchExt;
 using RENNONEX.Core.UI;
 using RENNONEX.Core.Widgets;

@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Input.Touch;
 
 using RENNONEX.Core.Interfaces;
 using RENNONEX.Core.Widgets;
-using RENNONEX.Core.Extensions;
 
 
 

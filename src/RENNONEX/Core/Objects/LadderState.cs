@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input.Touch;
 
 using RENNONEX.Core.Interfaces;
-using RENNONEX.Core.Extensions;
 
 using UI2 = RENNONEX.Core.UI2;
 

@@ -6,8 +6,6 @@ using Microsoft.Xna.Framework.Input.Touch;
 
 using RENNONEX.Core.Interfaces;
 
-using Log = RENNONEX.Core.Logger.Logger;
-using LogLevel = RENNONEX.Core.Logger.LogLevel;
 
 
 

@@ -1,5 +1,4 @@
 using Microsoft.Xna.Framework;
-using Android.Provider;
 
 namespace Microsoft.Xna.Framework.GamerServices
 {
