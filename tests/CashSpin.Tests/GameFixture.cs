@@ -33,6 +33,13 @@ namespace CashSpin.Tests
 
 		public readonly TestGame Game;
 
+		/// <summary>
+		/// What the game loop does each frame for other threads' graphics calls (MonoGame's own).
+		/// </summary>
+		private static readonly System.Reflection.MethodInfo runUIThreadQueue = typeof(Game).Assembly
+			.GetType("Microsoft.Xna.Framework.Threading")
+			.GetMethod("Run", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static);
+
 		public GameFixture()
 		{
 			Game = new TestGame();
@@ -42,7 +49,7 @@ namespace CashSpin.Tests
 		public WidgetManager Manager { get { return Game.Manager; } }
 
 		/// <summary>
-		/// Advances the manager (timers, sounds) and runs the step, frames times 16 ms.
+		/// Advances the manager (timers, sounds) and runs the step, frames times 16 ms of game time.
 		/// </summary>
 		public void Run(int frames, Action<GameTime> step)
 		{
@@ -51,12 +58,18 @@ namespace CashSpin.Tests
 				GameTime time = new GameTime(TimeSpan.FromMilliseconds(16 * i), TimeSpan.FromMilliseconds(16));
 				Manager.Update(time);
 				step(time);
+				// a spin's win content loads on a pool thread, whose graphics calls wait for this one
+				System.Threading.Thread.Sleep(1);
+				runUIThreadQueue.Invoke(null, null);
 			}
 		}
 
+		/// <summary>
+		/// The game stays until the process ends: a spin's content may still be loading on a pool
+		/// thread.
+		/// </summary>
 		public void Dispose()
 		{
-			Game.Dispose();
 		}
 	}
 
