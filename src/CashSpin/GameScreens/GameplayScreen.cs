@@ -24,6 +24,10 @@ namespace CashSpin.GameScreens
 	{
 		public const int StartCredits = 1000;
 		public const int StartBet = 10;
+		/// <summary>
+		/// The bets BetInc and BetDec step through.
+		/// </summary>
+		public static readonly int[] BetSteps = { 1, 2, 5, 10, 20, 50, 100 };
 
 		private PlayerLogic logic;
 		private Player player;
@@ -95,6 +99,7 @@ namespace CashSpin.GameScreens
 			slotmachine.Fireworks.Update(gameTime);
 			notifier.Update(gameTime);
 			gameBar.Update(gameTime);
+			UpdateAutostart();
 
 			if (state != GameState.Exiting && Keyboard.GetState().IsKeyDown(Keys.Escape))
 			{
@@ -149,6 +154,20 @@ namespace CashSpin.GameScreens
 						StartGame();
 					break;
 
+				case SlotGameBarButton.BetInc:
+				case SlotGameBarButton.BetDec:
+					if (state == GameState.Normal)
+					{
+						int index = Array.IndexOf(BetSteps, logic.Einsatz) + (e.Button == SlotGameBarButton.BetInc ? 1 : -1);
+						logic.Einsatz = BetSteps[MathHelper.Clamp(index, 0, BetSteps.Length - 1)];
+					}
+					break;
+
+				case SlotGameBarButton.Autostart:
+					slotmachine.AutoStart = !slotmachine.AutoStart;
+					gameBar.AutostartOn = slotmachine.AutoStart;
+					break;
+
 				case SlotGameBarButton.Stop:
 					if (state == GameState.GameStarted)
 					{
@@ -200,6 +219,22 @@ namespace CashSpin.GameScreens
 			logic.PunkteGewinn = slotmachine.TotalWin;
 			logic.Punkte += slotmachine.TotalWin;
 			state = GameState.Normal;
+
+		}
+
+		/// <summary>
+		/// The autostart spins again once the machine is ready, while the credits cover the bet.
+		/// </summary>
+		protected void UpdateAutostart()
+		{
+			if (!slotmachine.AutoStart || state != GameState.Normal || slotmachine.SlotState != SlotMachineState.Ready)
+				return;
+
+			if (!StartGame())
+			{
+				slotmachine.AutoStart = false;
+				gameBar.AutostartOn = false;
+			}
 		}
 	}
 }
