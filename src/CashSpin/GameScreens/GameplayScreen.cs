@@ -195,7 +195,6 @@ namespace CashSpin.GameScreens
 				return false;
 			}
 
-			slotmachine.StopWinLineAnimation();
 			slotmachine.StopWinAnimation();
 
 			logic.Punkte -= logic.Einsatz;
@@ -219,7 +218,6 @@ namespace CashSpin.GameScreens
 			logic.PunkteGewinn = slotmachine.TotalWin;
 			logic.Punkte += slotmachine.TotalWin;
 			state = GameState.Normal;
-
 		}
 
 		/// <summary>

@@ -212,13 +212,15 @@ namespace RENNONEX.Core.Managers
 
 		public override void Draw(GameTime gameTime)
 		{
-			foreach (IWidget widget in widgets.ToArray())
+			IWidget[] drawn = widgets.ToArray();
+
+			foreach (IWidget widget in drawn)
 			{
 				if (widget.Visible)
 					widget.Draw(spriteBatch);
 			}
 
-			foreach (IWidget widget in widgets.ToArray())
+			foreach (IWidget widget in drawn)
 			{
 				if (widget.Visible)
 					widget.PostRender(spriteBatch);

@@ -102,25 +102,31 @@ namespace RENNONEX.Core.Widgets
 			if (!InTransition)
 				return;
 
-			float delta = transitionTime.TotalMilliseconds <= 0 ? 1f
-				: (float)(gameTime.ElapsedGameTime.TotalMilliseconds / transitionTime.TotalMilliseconds);
+			transitionPosition = StepTransition(transitionPosition, transitionTime, gameTime, State == WidgetState.TransitionOn);
 
 			if (State == WidgetState.TransitionOn)
 			{
-				transitionPosition = Math.Min(1f, transitionPosition + delta);
 				if (transitionPosition >= 1f)
 					State = WidgetState.Active;
 			}
-			else
+			else if (transitionPosition <= 0f)
 			{
-				transitionPosition = Math.Max(0f, transitionPosition - delta);
-				if (transitionPosition <= 0f)
-				{
-					State = WidgetState.Hidden;
-					Visible = false;
-					DoAfterOutTransition();
-				}
+				State = WidgetState.Hidden;
+				Visible = false;
+				DoAfterOutTransition();
 			}
+		}
+
+		/// <summary>
+		/// One frame of a fade that takes time from 0 to 1: the position moved toward 1 (on) or 0.
+		/// Widget2 fades the same way.
+		/// </summary>
+		internal static float StepTransition(float position, TimeSpan time, GameTime gameTime, bool on)
+		{
+			float delta = time.TotalMilliseconds <= 0 ? 1f
+				: (float)(gameTime.ElapsedGameTime.TotalMilliseconds / time.TotalMilliseconds);
+
+			return on ? Math.Min(1f, position + delta) : Math.Max(0f, position - delta);
 		}
 
 		public virtual void Draw(SpriteBatch batch)

@@ -105,24 +105,18 @@ namespace RENNONEX.Core.Widgets
 		{
 			if (InTransition)
 			{
-				float delta = transitionTime.TotalMilliseconds <= 0 ? 1f
-					: (float)(gameTime.ElapsedGameTime.TotalMilliseconds / transitionTime.TotalMilliseconds);
+				transitionPosition = Widget.StepTransition(transitionPosition, transitionTime, gameTime, state == Widget2State.TransitionOn);
 
 				if (state == Widget2State.TransitionOn)
 				{
-					transitionPosition = Math.Min(1f, transitionPosition + delta);
 					if (transitionPosition >= 1f)
 						state = Widget2State.Active;
 				}
-				else
+				else if (transitionPosition <= 0f)
 				{
-					transitionPosition = Math.Max(0f, transitionPosition - delta);
-					if (transitionPosition <= 0f)
-					{
-						state = Widget2State.Hidden;
-						Visible = false;
-						DoAfterOutTransition();
-					}
+					state = Widget2State.Hidden;
+					Visible = false;
+					DoAfterOutTransition();
 				}
 			}
 
