@@ -61,6 +61,8 @@ namespace CashSpin.Tests
 				// a spin's win content loads on a pool thread, whose graphics calls wait for this one
 				System.Threading.Thread.Sleep(1);
 				runUIThreadQueue.Invoke(null, null);
+				// frees the sounds that have ended, as each tick of the game does
+				FrameworkDispatcher.Update();
 			}
 		}
 

@@ -1,6 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input.Touch;
 using Xunit;
 
 using CashSpin.GameScreens;
@@ -14,10 +19,12 @@ namespace CashSpin.Tests
 	public class GameplayTests
 	{
 		private readonly GameFixture fixture;
+		private readonly SpriteBatch batch;
 
 		public GameplayTests(GameFixture fixture)
 		{
 			this.fixture = fixture;
+			batch = new SpriteBatch(fixture.Game.GraphicsDevice);
 		}
 
 		private GameplayScreen NewScreen()
@@ -37,9 +44,78 @@ namespace CashSpin.Tests
 			{
 				if (done())
 					return true;
-				fixture.Run(1, screen.Update);
+				// every eighth frame is drawn as well
+				bool draw = i % 8 == 0;
+				fixture.Run(1, time => { screen.Update(time); if (draw) screen.Draw(batch); });
 			}
 			return done();
+		}
+
+		private static List<GestureSample> Gesture(GestureType type, Vector2 position, Vector2 delta)
+		{
+			return new List<GestureSample> { new GestureSample(type, TimeSpan.Zero, position, Vector2.Zero, delta, Vector2.Zero) };
+		}
+
+		/// <summary>
+		/// Spins a USpin onto reel 3 and runs until the wheel shows; every segment of the wheel
+		/// then gives the part and number given.
+		/// </summary>
+		private void SpinToWheel(GameplayScreen screen, int part, int number)
+		{
+			screen.GameBar.DoButton(SlotGameBarButton.Start);
+			Force(screen.Slotmachine, SlotSymbol.Bar, SlotSymbol.SevenRed, SlotSymbol.USpin);
+			Assert.True(RunUntil(screen, () => screen.State == GameState.Wheel));
+			screen.Wheel.Init(Enumerable.Repeat(part, 30).ToArray(), Enumerable.Repeat(number, 30).ToArray());
+			fixture.Run(5, time => { screen.Update(time); screen.Draw(batch); });
+		}
+
+		private void Flick(GameplayScreen screen)
+		{
+			screen.HandleInput(new TouchCollection(), Gesture(GestureType.HorizontalDrag, new Vector2(366, 300), new Vector2(100, 0)));
+		}
+
+		/// <summary>
+		/// Taps until the shown dialog closes, once its minimum time is over.
+		/// </summary>
+		private bool TapDialogClosed(GameplayScreen screen)
+		{
+			return RunUntil(screen, () =>
+			{
+				screen.HandleInput(new TouchCollection(), Gesture(GestureType.Tap, new Vector2(640, 384), Vector2.Zero));
+				return screen.State == GameState.Normal;
+			});
+		}
+
+		/// <summary>
+		/// From the wheel's free-games result into the free games.
+		/// </summary>
+		private void EnterFeature(GameplayScreen screen)
+		{
+			SpinToWheel(screen, 1, 0);
+			Flick(screen);
+			Assert.True(RunUntil(screen, () => screen.State == GameState.FeatureStart));
+			Assert.Equal(12, screen.Dialog.Freispiele);
+			Assert.True(TapDialogClosed(screen));
+			Assert.True(screen.Slotmachine.Feature);
+			Assert.Equal(12, screen.Slotmachine.FreeGames);
+		}
+
+		/// <summary>
+		/// Runs one free game, whose result is forced, to its OnFinished (the next one starts in
+		/// the same frame); returns its win.
+		/// </summary>
+		private int FreeGame(GameplayScreen screen, SlotSymbol a, SlotSymbol b, SlotSymbol c)
+		{
+			Assert.True(RunUntil(screen, () => screen.State == GameState.GameStarted));
+			Force(screen.Slotmachine, a, b, c);
+			int lines = screen.Slotmachine.PayLines.GetWinLines().Sum(line => line.Win);
+
+			bool finished = false;
+			EventHandler done = (sender, e) => finished = true;
+			screen.Slotmachine.OnFinished += done;
+			Assert.True(RunUntil(screen, () => finished));
+			screen.Slotmachine.OnFinished -= done;
+			return 2 * lines;
 		}
 
 		/// <summary>
@@ -56,6 +132,11 @@ namespace CashSpin.Tests
 				slotmachine.StopValues.SetValues(reel, 2, SlotSymbol.Bar5);
 			}
 			slotmachine.PayLines.CalculateWinning(slotmachine.StopValues);
+		}
+
+		private static object Field(object owner, string name)
+		{
+			return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
 		}
 
 		[Fact]
@@ -131,6 +212,135 @@ namespace CashSpin.Tests
 			fixture.Run(10, screen.Update);
 			Assert.True(screen.Slotmachine.Coins.Count > 0);
 			Assert.True(screen.Slotmachine.Fireworks.Count > 0);
+		}
+	
+		[Fact]
+		public void BetStepsChangeTheBetAndThePayTableWithinTheirEndsAndNotDuringASpin()
+		{
+			GameplayScreen screen = NewScreen();
+
+			screen.GameBar.DoButton(SlotGameBarButton.BetInc);
+			Assert.Equal(20, screen.Logic.Einsatz);
+			Assert.Equal("2000", ((string[])Field(screen.PayTable, "text"))[0]);
+
+			for (int i = 0; i < 10; i++)
+				screen.GameBar.DoButton(SlotGameBarButton.BetDec);
+			Assert.Equal(GameplayScreen.BetSteps[0], screen.Logic.Einsatz);
+			Assert.Equal("100", ((string[])Field(screen.PayTable, "text"))[0]);
+
+			screen.GameBar.DoButton(SlotGameBarButton.Start);
+			screen.GameBar.DoButton(SlotGameBarButton.BetInc);
+			Assert.Equal(GameplayScreen.BetSteps[0], screen.Logic.Einsatz);
+		}
+
+		[Fact]
+		public void AutostartSpinsAgainUntilTheCreditsRunShort()
+		{
+			GameplayScreen screen = NewScreen();
+			screen.Logic.Punkte = 2 * GameplayScreen.StartBet;
+			int spins = 0;
+			screen.Slotmachine.OnFinished += (sender, e) => spins++;
+
+			screen.GameBar.DoButton(SlotGameBarButton.Autostart);
+			Assert.True(screen.GameBar.AutostartOn);
+
+			Assert.True(RunUntil(screen, () => !screen.Slotmachine.AutoStart, 60000));
+			Assert.True(spins >= 2);
+			Assert.True(screen.Logic.Punkte < screen.Logic.Einsatz);
+			Assert.False(screen.GameBar.AutostartOn);
+			Assert.True(screen.Notifier.Visible);
+		}
+
+		[Fact]
+		public void ThePayTableShowsThePayoutsForTheBetAndReleasesItsContentAfterHiding()
+		{
+			GameplayScreen screen = NewScreen();
+			screen.Logic.Einsatz = 5;
+
+			screen.GameBar.DoButton(SlotGameBarButton.Paytable);
+			Assert.Equal(GameState.PayTableLoading, screen.State);
+			Assert.True(RunUntil(screen, () => screen.State == GameState.PayTable));
+			Assert.True(screen.PayTable.Visible);
+			Assert.Equal(new[] { "500", "250", "125", "75", "25", "50", "20", "10" }, (string[])Field(screen.PayTable, "text"));
+			Assert.NotNull(Field(screen.PayTable, "sheet"));
+
+			screen.GameBar.DoButton(SlotGameBarButton.Paytable);
+			Assert.Equal(GameState.Normal, screen.State);
+			Assert.True(RunUntil(screen, () => !screen.PayTable.Visible, 100));
+			Assert.Null(Field(screen.PayTable, "sheet"));
+		}
+
+		[Fact]
+		public void ThePayLineInfoFadesInAndATapFadesItOutAndReleasesIt()
+		{
+			GameplayScreen screen = NewScreen();
+
+			screen.GameBar.DoButton(SlotGameBarButton.MoreInfo);
+			Assert.True(RunUntil(screen, () => screen.WinLineInfo.Visible && screen.WinLineInfo.IsActive));
+			Assert.NotNull(Field(screen.WinLineInfo, "texture"));
+
+			List<GestureSample> tap = new List<GestureSample> { new GestureSample(GestureType.Tap, TimeSpan.Zero, new Vector2(640, 300), Vector2.Zero, Vector2.Zero, Vector2.Zero) };
+			screen.HandleInput(new TouchCollection(), tap);
+			Assert.True(RunUntil(screen, () => !screen.WinLineInfo.Visible, 100));
+			Assert.Null(Field(screen.WinLineInfo, "texture"));
+			Assert.Equal(GameState.Normal, screen.State);
+		}
+	
+		[Fact]
+		public void AWheelCashResultIsPaidThroughTheReelsAndCredited()
+		{
+			GameplayScreen screen = NewScreen();
+			SpinToWheel(screen, 3, 500);
+			int credits = screen.Logic.Punkte;
+			int paid = screen.Logic.PunkteGewinn;
+
+			// a slow drag only turns the wheel
+			screen.HandleInput(new TouchCollection(), Gesture(GestureType.HorizontalDrag, new Vector2(366, 300), new Vector2(20, 0)));
+			fixture.Run(2, screen.Update);
+			Assert.Equal(GameState.Wheel, screen.State);
+
+			Flick(screen);
+			Assert.True(RunUntil(screen, () => screen.State == GameState.WheelFinished));
+			Assert.Equal(500, screen.Slotmachine.PayLines.WheelWin);
+			Assert.True(RunUntil(screen, () => screen.State == GameState.Normal));
+			Assert.Equal(credits + 500, screen.Logic.Punkte);
+			Assert.Equal(paid + 500, screen.Logic.PunkteGewinn);
+			Assert.False(screen.Wheel.Visible);
+		}
+
+		[Fact]
+		public void FreeGamesSpinWithoutBetsAndCreditTheirDoubledWinsAtTheEnd()
+		{
+			GameplayScreen screen = NewScreen();
+			EnterFeature(screen);
+			int credits = screen.Logic.Punkte;
+			screen.Slotmachine.FreeGames = 2;
+
+			int win = FreeGame(screen, SlotSymbol.SevenGreen, SlotSymbol.SevenGreen, SlotSymbol.SevenGreen);
+			win += FreeGame(screen, SlotSymbol.SevenRed, SlotSymbol.Bar, SlotSymbol.SevenBlue);
+			Assert.Equal(credits, screen.Logic.Punkte);
+
+			Assert.Equal(GameState.FeatureEnd, screen.State);
+			Assert.Equal(0, screen.Slotmachine.FreeGames);
+			Assert.Equal(win, screen.Dialog.FeatureGewinn);
+			Assert.True(TapDialogClosed(screen));
+			Assert.Equal(credits + win, screen.Logic.Punkte);
+			Assert.False(screen.Slotmachine.Feature);
+			Assert.Equal(GameState.Normal, screen.State);
+		}
+
+		[Fact]
+		public void AScatterDuringTheFreeGamesAddsTwelveMore()
+		{
+			GameplayScreen screen = NewScreen();
+			EnterFeature(screen);
+
+			FreeGame(screen, SlotSymbol.Bar, SlotSymbol.SevenRed, SlotSymbol.USpin);
+			Assert.Equal(GameState.FeatureRetrigger, screen.State);
+			Assert.Equal(11 + GameplayScreen.RetriggerGames, screen.Slotmachine.FreeGames);
+			Assert.True(TapDialogClosed(screen));
+			Assert.True(screen.Slotmachine.Feature);
+			Assert.Equal(GameState.Normal, screen.State);
 		}
 	}
 }

@@ -7,6 +7,8 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Input.Touch;
 
+using CashSpin.Core.Particles;
+using CashSpin.Objects;
 using CashSpin.Reels;
 using RENNONEX.Core.Interfaces;
 using RENNONEX.Core.Widgets;
@@ -28,12 +30,25 @@ namespace CashSpin.GameScreens
 		/// The bets BetInc and BetDec step through.
 		/// </summary>
 		public static readonly int[] BetSteps = { 1, 2, 5, 10, 20, 50, 100 };
+		/// <summary>
+		/// The free games a scatter during the free games adds.
+		/// </summary>
+		public const int RetriggerGames = 12;
 
 		private PlayerLogic logic;
 		private Player player;
 		private Slotmachine slotmachine;
 		private Notifier notifier;
 		private SlotGameBar gameBar;
+		private PayTableScreen payTable;
+		private WinLineInfo winLineInfo;
+		private bool winLineInfoLoading;
+		private TransitionParticles transition;
+		private Wheel wheel;
+		private DialogBox dialog;
+		private BackgroundLight backgroundLight;
+		private int featureGewinn;
+		private bool featureScatter;
 		private GameState state = GameState.Normal;
 
 		public GameplayScreen(IWidgetManager manager, IWidget parent)
@@ -43,17 +58,30 @@ namespace CashSpin.GameScreens
 			logic.Punkte = StartCredits;
 			logic.Einsatz = StartBet;
 			player = new Player(logic);
+			player.OnUpdateFreispiele += DoOnUpdateFreispiele;
 
 			slotmachine = new Slotmachine(manager, this);
 			slotmachine.Player = player;
 			slotmachine.Visible = true;
 			slotmachine.OnLineWin += DoOnLineWin;
 			slotmachine.OnFinished += DoOnFinished;
+			slotmachine.OnFeatureScatter += DoOnFeatureScatter;
 
 			notifier = new Notifier(manager, this);
 			gameBar = new SlotGameBar(manager, this, logic);
 			gameBar.Visible = true;
 			gameBar.OnButton += DoOnButton;
+
+			payTable = new PayTableScreen(manager, this, logic);
+			winLineInfo = new WinLineInfo(manager, this);
+
+			transition = new TransitionParticles(manager, this);
+			wheel = new Wheel(manager, this, transition);
+			wheel.OnFinished += DoOnWheelFinished;
+			backgroundLight = new BackgroundLight(manager, this);
+			dialog = new DialogBox(manager, this);
+			dialog.OnClose += DoOnDialogClose;
+			manager.CreateContent("feature", "Content");
 
 			Visible = true;
 		}
@@ -63,6 +91,10 @@ namespace CashSpin.GameScreens
 		public Slotmachine Slotmachine { get { return slotmachine; } }
 		public Notifier Notifier { get { return notifier; } }
 		public SlotGameBar GameBar { get { return gameBar; } }
+		internal PayTableScreen PayTable { get { return payTable; } }
+		public WinLineInfo WinLineInfo { get { return winLineInfo; } }
+		public Wheel Wheel { get { return wheel; } }
+		public DialogBox Dialog { get { return dialog; } }
 
 		public override void Initialize()
 		{
@@ -81,6 +113,9 @@ namespace CashSpin.GameScreens
 			slotmachine.LoadContent(content);
 			notifier.LoadContent(content);
 			gameBar.LoadContent(content);
+			transition.LoadContent(content);
+			backgroundLight.LoadContent(content);
+			dialog.LoadContent(content);
 		}
 
 		public override void UnLoadContent()
@@ -88,6 +123,9 @@ namespace CashSpin.GameScreens
 			slotmachine.UnLoadContent();
 			notifier.UnLoadContent();
 			gameBar.UnLoadContent();
+			transition.UnLoadContent();
+			backgroundLight.UnLoadContent();
+			dialog.UnLoadContent();
 			base.UnLoadContent();
 		}
 
@@ -99,7 +137,31 @@ namespace CashSpin.GameScreens
 			slotmachine.Fireworks.Update(gameTime);
 			notifier.Update(gameTime);
 			gameBar.Update(gameTime);
+			payTable.Update(gameTime);
+			winLineInfo.Update(gameTime);
+			if (wheel.Visible)
+				wheel.Update(gameTime);
+			transition.Update(gameTime);
+			backgroundLight.Update(gameTime);
+			dialog.Update(gameTime);
 			UpdateAutostart();
+
+			// The pay table and the pay-line info show once their threads have loaded them.
+			if (state == GameState.PayTableLoading && !PayTableScreen.IsLoading)
+			{
+				payTable.ShowPayTable();
+				state = GameState.PayTable;
+			}
+			if (winLineInfoLoading && !WinLineInfo.IsLoading)
+			{
+				winLineInfoLoading = false;
+				winLineInfo.FadeInTransition(TimeSpan.FromMilliseconds(300));
+			}
+			if (state == GameState.WheelLoading && !Wheel.IsLoading)
+			{
+				wheel.Start(false);
+				state = GameState.Wheel;
+			}
 
 			if (state != GameState.Exiting && Keyboard.GetState().IsKeyDown(Keys.Escape))
 			{
@@ -122,13 +184,42 @@ namespace CashSpin.GameScreens
 				slotmachine.Fireworks.Draw(spriteBatch);
 
 			gameBar.Draw(spriteBatch);
+			if (wheel.Visible)
+				wheel.Draw(spriteBatch);
+			if (transition.Visible)
+				transition.Draw(spriteBatch);
+			if (backgroundLight.Visible)
+				backgroundLight.Draw(spriteBatch);
+			dialog.Draw(spriteBatch);
+			payTable.Draw(spriteBatch);
 
+			if (winLineInfo.Visible)
+				winLineInfo.Draw(spriteBatch);
 			if (notifier.Visible)
 				notifier.Draw(spriteBatch);
 		}
 
 		public override void HandleInput(TouchCollection touchState, List<GestureSample> gestures)
 		{
+			// The wheel takes the drags and flicks; a tap closes a dialog once it may close.
+			if (state == GameState.Wheel)
+			{
+				wheel.HandleInput(touchState, gestures);
+				return;
+			}
+			if (dialog.Visible)
+			{
+				if (gestures.Exists(g => g.GestureType == GestureType.Tap))
+					dialog.EndMessageBox(false);
+				return;
+			}
+			// A tap anywhere hides the pay table or the pay-line info.
+			if (state == GameState.PayTable || winLineInfo.IsActive && winLineInfo.Visible)
+			{
+				if (gestures.Exists(g => g.GestureType == GestureType.Tap))
+					HideOverlays();
+				return;
+			}
 			gameBar.HandleInput(touchState, gestures);
 		}
 
@@ -156,11 +247,32 @@ namespace CashSpin.GameScreens
 
 				case SlotGameBarButton.BetInc:
 				case SlotGameBarButton.BetDec:
-					if (state == GameState.Normal)
+					if (state == GameState.Normal && !slotmachine.Feature)
 					{
 						int index = Array.IndexOf(BetSteps, logic.Einsatz) + (e.Button == SlotGameBarButton.BetInc ? 1 : -1);
 						logic.Einsatz = BetSteps[MathHelper.Clamp(index, 0, BetSteps.Length - 1)];
+						payTable.UpdatePayTable();
 					}
+					break;
+
+				case SlotGameBarButton.Paytable:
+					if (state == GameState.Normal)
+					{
+						payTable.StartLoading();
+						state = GameState.PayTableLoading;
+					}
+					else
+						HideOverlays();
+					break;
+
+				case SlotGameBarButton.MoreInfo:
+					if (state == GameState.Normal && !winLineInfo.Visible && !winLineInfoLoading)
+					{
+						winLineInfo.StartLoading();
+						winLineInfoLoading = true;
+					}
+					else
+						HideOverlays();
 					break;
 
 				case SlotGameBarButton.Autostart:
@@ -181,15 +293,30 @@ namespace CashSpin.GameScreens
 		}
 
 		/// <summary>
-		/// Takes the bet and spins, after clearing the last win presentation; with too few credits
-		/// the notifier says why.
+		/// The shown pay table slides away and the shown pay-line info fades out; each releases its
+		/// content itself.
+		/// </summary>
+		protected void HideOverlays()
+		{
+			if (state == GameState.PayTable)
+			{
+				payTable.HidePaytable();
+				state = GameState.Normal;
+			}
+			if (winLineInfo.IsActive && winLineInfo.Visible)
+				winLineInfo.FadeOutTransition(TimeSpan.FromMilliseconds(300));
+		}
+
+		/// <summary>
+		/// Takes the bet (a free game instead while the feature runs) and spins, after clearing the
+		/// last win presentation; with too few credits the notifier says why.
 		/// </summary>
 		public bool StartGame()
 		{
 			if (state != GameState.Normal || slotmachine.SlotState != SlotMachineState.Ready)
 				return false;
 
-			if (logic.Punkte < logic.Einsatz)
+			if (!slotmachine.Feature && logic.Punkte < logic.Einsatz)
 			{
 				notifier.Show("Not enough credits for a bet of " + logic.Einsatz, TimeSpan.FromSeconds(2));
 				return false;
@@ -197,7 +324,8 @@ namespace CashSpin.GameScreens
 
 			slotmachine.StopWinAnimation();
 
-			logic.Punkte -= logic.Einsatz;
+			if (!slotmachine.Feature)
+				logic.Punkte -= logic.Einsatz;
 			logic.PunkteGewinn = 0;
 			state = GameState.GameStarted;
 			slotmachine.Start();
@@ -212,20 +340,127 @@ namespace CashSpin.GameScreens
 
 		protected void DoOnFinished(object sender, EventArgs e)
 		{
+			if (state == GameState.WheelFinished)
+			{
+				// The wheel's cash, counted up from the win already paid.
+				logic.PunkteGewinn += slotmachine.TotalWin;
+				logic.Punkte += slotmachine.TotalWin;
+				state = GameState.Normal;
+				return;
+			}
 			if (state != GameState.GameStarted)
 				return;
 
+			if (slotmachine.Feature)
+			{
+				// The free games' wins are paid together at their end.
+				logic.PunkteGewinn = slotmachine.PayLines.CalcTotalWin();
+				featureGewinn += logic.PunkteGewinn;
+
+				if (featureScatter)
+				{
+					featureScatter = false;
+					dialog.Freispiele = RetriggerGames;
+					slotmachine.FreeGames += RetriggerGames;
+					slotmachine.UpdateFeatureCount(RetriggerGames, true);
+					// The count-up adds a game every 430 ms; the dialog stays until it is done.
+					ShowDialog(DialogBoxType.FeatureRetrigger, GameState.FeatureRetrigger, TimeSpan.FromMilliseconds(430 * (RetriggerGames + 1)));
+				}
+				else if (slotmachine.FreeGames <= 0)
+				{
+					dialog.FeatureGewinn = featureGewinn;
+					ShowDialog(DialogBoxType.FeatureEnd, GameState.FeatureEnd, TimeSpan.FromSeconds(2));
+				}
+				else
+					state = GameState.Normal;
+				return;
+			}
+
 			logic.PunkteGewinn = slotmachine.TotalWin;
 			logic.Punkte += slotmachine.TotalWin;
+
+			// A USpin leads to the wheel.
+			if (slotmachine.PayLines.ScatterWin)
+			{
+				state = GameState.WheelLoading;
+				wheel.BeginLoading();
+			}
+			else
+				state = GameState.Normal;
+		}
+
+		/// <summary>
+		/// The wheel has stopped and its transition covers the screen: cash is paid through the
+		/// reels, free games start the feature.
+		/// </summary>
+		protected void DoOnWheelFinished(object sender, EventArgs e)
+		{
+			bool freeGames = wheel.FreeGames;
+			int win = wheel.Win;
+			wheel.Stop();
+			state = GameState.WheelFinished;
+
+			if (freeGames)
+			{
+				dialog.Freispiele = win;
+				ShowDialog(DialogBoxType.FeatureStart, GameState.FeatureStart, TimeSpan.FromSeconds(2));
+				return;
+			}
+
+			slotmachine.StopWinAnimation();
+			slotmachine.PayLines.WheelWin = win;
+			slotmachine.WheelWin();
+		}
+
+		protected void DoOnFeatureScatter(object sender, EventArgs e)
+		{
+			featureScatter = true;
+		}
+
+		protected void DoOnUpdateFreispiele(object sender, EventArgs e)
+		{
+			slotmachine.UpdateFeatureCount(-1, false);
+		}
+
+		protected void ShowDialog(DialogBoxType type, GameState dialogState, TimeSpan duration)
+		{
+			backgroundLight.FadeInTransition(TimeSpan.FromMilliseconds(200));
+			dialog.ShowMessageBox(type, duration);
+			state = dialogState;
+		}
+
+		protected void DoOnDialogClose(object sender, EventArgs e)
+		{
+			backgroundLight.FadeOutTransition(TimeSpan.FromMilliseconds(200));
+
+			switch (dialog.DialogType)
+			{
+				case DialogBoxType.FeatureStart:
+					featureGewinn = 0;
+					slotmachine.Feature = true;
+					slotmachine.FreeGames = dialog.Freispiele;
+					slotmachine.LoadFeatureContent(manager.ContentByName("feature"));
+					slotmachine.UpdateFeatureCount(slotmachine.FreeGames, false);
+					break;
+
+				case DialogBoxType.FeatureEnd:
+					logic.PunkteGewinn = featureGewinn;
+					logic.Punkte += featureGewinn;
+					slotmachine.Feature = false;
+					slotmachine.UnloadFeatureContent();
+					manager.ContentByName("feature").Unload();
+					break;
+			}
 			state = GameState.Normal;
 		}
 
 		/// <summary>
-		/// The autostart spins again once the machine is ready, while the credits cover the bet.
+		/// The autostart, and the free games, spin again once the machine is ready, while the
+		/// credits cover the bet.
 		/// </summary>
 		protected void UpdateAutostart()
 		{
-			if (!slotmachine.AutoStart || state != GameState.Normal || slotmachine.SlotState != SlotMachineState.Ready)
+			if (!slotmachine.AutoStart && !slotmachine.Feature || state != GameState.Normal || slotmachine.SlotState != SlotMachineState.Ready)
 				return;
 
 			if (!StartGame())

@@ -4,7 +4,8 @@ namespace CashSpin.Logic
 {
 	/// <summary>
 	/// The reel strips: each reel a ring of symbols, one per frame. USpin (the scatter) sits on the
-	/// third reel only.
+	/// third reel only. The first reel holds mostly sevens and the second mostly bars, so that the
+	/// lines pay back about 0.7 of the bet; a USpin shows in about one spin of 26.
 	/// </summary>
 	public class PARS
 	{
@@ -13,9 +14,9 @@ namespace CashSpin.Logic
 
 		private static readonly SlotSymbol[][] strips =
 		{
-			new[] { X, G, X5, B, X, R, G, X, W, X5, B, X, G, R, X5, X, B, G, X, X5 },
-			new[] { G, X, B, X5, R, X, G, W, X5, X, B, G, X, R, X5, G, X, B, X, X5 },
-			new[] { X5, G, X, U, B, X, R, X5, G, X, W, B, X5, U, X, G, R, X, B, X5 },
+			new[] { B, B, G, G, B, B, R, R, R, R, G, R, R, B, X, G },
+			new[] { X5, X, X5, X5, X5, X, X, X, X, X5, X, X5, X, G, X, X5, X, X5, X },
+			new[] { R, X, R, X, X, X5, X5, R, R, G, X5, B, B, W, X, X, X, X5, R, B, X, U, X5, R, X, G, X5, G, X5, X5, X5, X5, R, X5, X5, G, R, B, X },
 		};
 
 		private SlotSymbol[][] reels;

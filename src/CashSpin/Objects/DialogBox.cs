@@ -2,6 +2,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using RENNONEX.Core.Interfaces;
+using RENNONEX.Core.SpriteBatchExt;
 using RENNONEX.Core.UI;
 using RENNONEX.Core.Widgets;
 using System;
@@ -32,6 +33,16 @@ namespace CashSpin.Objects
         private Vector2 center;
         private int featureGewinn;
         private int freispiele;
+        private string featureGewinnText = "0";
+        private string freispieleText = "0";
+        private Texture2D textureBlank;
+        private SpriteFont fontLarge;
+        private SpriteFont fontSmall;
+
+        /// <summary>
+        /// The text of each DialogElement but WinField, which shows FeatureGewinn.
+        /// </summary>
+        private static readonly string[] elementText = { "20", "5", "FREE GAMES", "AWARDED", "FEATURE WIN", "CREDITS" };
         protected Rectangle Bounds
         {
             get
@@ -57,7 +68,7 @@ namespace CashSpin.Objects
             set
             {
                 freispiele = value;
-                string s = freispiele.ToString();
+                freispieleText = freispiele.ToString();
             }
         }
         public int FeatureGewinn
@@ -70,7 +81,7 @@ namespace CashSpin.Objects
             set
             {
                 featureGewinn = value;
-                string s = featureGewinn.ToString();
+                featureGewinnText = featureGewinn.ToString();
             }
         }
         public event EventHandler<DialogBoxEventArgs> OnCanClose;
@@ -87,14 +98,45 @@ namespace CashSpin.Objects
             {
                 return;
             }
+            textureBlank = content.Load<Texture2D>("Core/Textures/blank");
+            fontLarge = content.Load<SpriteFont>("Games/Cash/Textures/Feature/font_bonus_large");
+            fontSmall = content.Load<SpriteFont>("Games/Cash/Textures/Feature/font_bonus_tiny");
+            // The box fills the screen between TopLeft (258, 121) and the same margin on the
+            // other sides.
+            Width = 764;
+            Height = 526;
         }
         public override void UnLoadContent()
         {
+            textureBlank = null;
+            fontLarge = null;
+            fontSmall = null;
             base.UnLoadContent();
         }
         protected override void DoDraw(SpriteBatch spriteBatch, Color color)
         {
-
+            SpriteBatchExtension.Begin(spriteBatch);
+            try
+            {
+                spriteBatch.Draw(textureBlank, Bounds, new Color(30, 20, 90) * (color.A / 255f));
+                if (type == DialogBoxType.FeatureEnd)
+                {
+                    DrawElement(spriteBatch, DialogElement.FeatureWin, 140, color);
+                    DrawElement(spriteBatch, DialogElement.WinField, 250, color);
+                    DrawElement(spriteBatch, DialogElement.Credits, 360, color);
+                }
+                else
+                {
+                    // FeatureStart and FeatureRetrigger: the games awarded.
+                    DrawText(spriteBatch, freispieleText, 150, fontLarge, Color.Gold * (color.A / 255f));
+                    DrawElement(spriteBatch, DialogElement.FreeGames, 260, color);
+                    DrawElement(spriteBatch, DialogElement.Awarded, 340, color);
+                }
+            }
+            finally
+            {
+                spriteBatch.End();
+            }
         }
         public override void Update(GameTime gameTime)
         {
@@ -209,7 +251,10 @@ namespace CashSpin.Objects
         }
         protected void DrawElement(SpriteBatch batch, DialogElement element, int y, Color color)
         {
-
+            if (element == DialogElement.WinField)
+                DrawText(batch, featureGewinnText, y, fontLarge, Color.Gold * (color.A / 255f));
+            else
+                DrawText(batch, elementText[(int)element - 1], y, fontSmall, color);
         }
     }
 }

@@ -42,8 +42,8 @@ namespace CashSpin.Objects
 		{
 			get
 			{
-				// Only meaningful after Start has picked destIndex; with destIndex at -1,
-				// TranslateIndex gives 36, outside the 30 entries.
+				// Only meaningful after Start has picked destIndex; with destIndex at -1 (the intro,
+				// which Draw reads too), TranslateIndex gives 6, and the answer is that segment's.
 				return parts[TranslateIndex(destIndex)] == 0;
 			}
 		}

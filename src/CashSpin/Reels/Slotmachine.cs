@@ -898,7 +898,13 @@ namespace CashSpin.Reels
 			}
 		}
 
+		/// <summary>
+		/// A reel that stops with a scatter during the free games raises OnFeatureScatter.
+		/// </summary>
 		protected void DoOnSlotStop (object sender, EventArgs args) {
+			if (feature && stopValues.HasScatter (((SlotLine)sender).LineIndex)) {
+				DoOnSlotFeatureScatter (this, EventArgs.Empty);
+			}
 		}
 
 		private void DoOnSlotFeatureScatter(object sender, EventArgs e) {

@@ -9,6 +9,5 @@ namespace RENNONEX.Logic
 		public int Punkte;
 		public int Einsatz;
 		public int PunkteGewinn;
-		public int Freispiele;
 	}
 }
