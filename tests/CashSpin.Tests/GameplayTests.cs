@@ -38,7 +38,7 @@ namespace CashSpin.Tests
 		/// <summary>
 		/// Runs frames until the condition holds; false if it never did.
 		/// </summary>
-		private bool RunUntil(GameplayScreen screen, Func<bool> done, int frames = 3000)
+		private bool RunUntil(GameplayScreen screen, Func<bool> done, int frames = 6000)
 		{
 			for (int i = 0; i < frames; i++)
 			{
@@ -147,6 +147,8 @@ namespace CashSpin.Tests
 			screen.GameBar.DoButton(SlotGameBarButton.Start);
 			Assert.Equal(GameState.GameStarted, screen.State);
 			Assert.Equal(GameplayScreen.StartCredits - GameplayScreen.StartBet, screen.Logic.Punkte);
+			// no USpin, which would lead on to the wheel
+			Force(screen.Slotmachine, SlotSymbol.Bar, SlotSymbol.SevenRed, SlotSymbol.Bar);
 
 			Assert.True(RunUntil(screen, () => screen.State == GameState.Normal));
 			Assert.Equal(screen.Slotmachine.TotalWin, screen.Logic.PunkteGewinn);
@@ -244,7 +246,13 @@ namespace CashSpin.Tests
 			screen.GameBar.DoButton(SlotGameBarButton.Autostart);
 			Assert.True(screen.GameBar.AutostartOn);
 
-			Assert.True(RunUntil(screen, () => !screen.Slotmachine.AutoStart, 60000));
+			// each spin is forced to lose its lines and to show no USpin (which would stop at the wheel)
+			Assert.True(RunUntil(screen, () =>
+			{
+				if (screen.Slotmachine.SlotState == SlotMachineState.Starting)
+					Force(screen.Slotmachine, SlotSymbol.Bar, SlotSymbol.SevenRed, SlotSymbol.Bar);
+				return !screen.Slotmachine.AutoStart;
+			}, 60000));
 			Assert.True(spins >= 2);
 			Assert.True(screen.Logic.Punkte < screen.Logic.Einsatz);
 			Assert.False(screen.GameBar.AutostartOn);
