@@ -207,16 +207,17 @@ namespace CashSpin.GameScreens
 				wheel.HandleInput(touchState, gestures);
 				return;
 			}
+			bool tap = gestures.Exists(g => g.GestureType == GestureType.Tap);
 			if (dialog.Visible)
 			{
-				if (gestures.Exists(g => g.GestureType == GestureType.Tap))
+				if (tap)
 					dialog.EndMessageBox(false);
 				return;
 			}
 			// A tap anywhere hides the pay table or the pay-line info.
-			if (state == GameState.PayTable || winLineInfo.IsActive && winLineInfo.Visible)
+			if (state == GameState.PayTable || WinLineInfoShown)
 			{
-				if (gestures.Exists(g => g.GestureType == GestureType.Tap))
+				if (tap)
 					HideOverlays();
 				return;
 			}
@@ -293,6 +294,14 @@ namespace CashSpin.GameScreens
 		}
 
 		/// <summary>
+		/// The pay-line info has faded in and is not fading out.
+		/// </summary>
+		protected bool WinLineInfoShown
+		{
+			get { return winLineInfo.IsActive && winLineInfo.Visible; }
+		}
+
+		/// <summary>
 		/// The shown pay table slides away and the shown pay-line info fades out; each releases its
 		/// content itself.
 		/// </summary>
@@ -303,7 +312,7 @@ namespace CashSpin.GameScreens
 				payTable.HidePaytable();
 				state = GameState.Normal;
 			}
-			if (winLineInfo.IsActive && winLineInfo.Visible)
+			if (WinLineInfoShown)
 				winLineInfo.FadeOutTransition(TimeSpan.FromMilliseconds(300));
 		}
 
