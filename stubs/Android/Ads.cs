@@ -1,6 +1,6 @@
 // Stand-in for the ad SDK (Android.Gms.Ads) that AdMobInterstitial calls. It serves no ad: a load
-// request reports OnAdLoaded at once, Show reports OnAdOpened, and Close (what the ad's user does)
-// reports OnAdClosed.
+// request reports OnAdLoaded at once (OnAdFailedToLoad when NoFill is set), Show reports
+// OnAdOpened, and Close (what the ad's user does) reports OnAdClosed.
 namespace Android.Gms.Ads
 {
 	public class AdListener
@@ -8,6 +8,7 @@ namespace Android.Gms.Ads
 		public virtual void OnAdLoaded() { }
 		public virtual void OnAdClosed() { }
 		public virtual void OnAdOpened() { }
+		public virtual void OnAdFailedToLoad(int errorCode) { }
 	}
 
 
@@ -41,9 +42,20 @@ namespace Android.Gms.Ads
 		public bool IsShowing { get; private set; }
 		public int LoadCount { get; private set; }
 
+		/// <summary>
+		/// The network has no ad to give (the caller sets it).
+		/// </summary>
+		public bool NoFill { get; set; }
+
 		public void LoadAd(AdRequest request)
 		{
 			LoadCount++;
+			if (NoFill)
+			{
+				if (AdListener != null)
+					AdListener.OnAdFailedToLoad(3);
+				return;
+			}
 			IsLoaded = true;
 			if (AdListener != null)
 				AdListener.OnAdLoaded();

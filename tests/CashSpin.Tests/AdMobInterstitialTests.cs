@@ -27,6 +27,16 @@ namespace CashSpin.Tests
 			AdMobInterstitial.ShowAd();
 			Assert.Equal(2, ad.LoadCount);
 			Assert.True(ad.IsShowing);
+
+			// a request that gets no ad does not block the next one
+			ad.Close();
+			ad.NoFill = true;
+			AdMobInterstitial.ShowAd();
+			Assert.False(ad.IsShowing);
+			ad.NoFill = false;
+			AdMobInterstitial.ShowAd();
+			Assert.Equal(4, ad.LoadCount);
+			Assert.True(ad.IsShowing);
 		}
 	}
 }

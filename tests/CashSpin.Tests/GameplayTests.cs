@@ -154,6 +154,55 @@ namespace CashSpin.Tests
 			Assert.Equal(screen.Slotmachine.TotalWin, screen.Logic.PunkteGewinn);
 			Assert.Equal(GameplayScreen.StartCredits - GameplayScreen.StartBet + screen.Slotmachine.TotalWin, screen.Logic.Punkte);
 			Assert.All(screen.Slotmachine.SlotLines, line => Assert.True(line.Stopped));
+
+			// a reel saved with CopyTo shows the saved symbols again after CopyFrom
+			SlotLine reel = screen.Slotmachine.SlotLines[0];
+			SlotMatrix saved = new SlotMatrix();
+			reel.CopyTo(saved);
+			for (int row = 0; row < ReelInfo.ReelCount; row++)
+				reel.SwitchSymbol(row, SlotSymbol.USpin);
+			reel.CopyFrom(saved);
+			for (int row = 0; row < ReelInfo.ReelCount; row++)
+				Assert.Equal(saved.GetValues(0, row), reel.Symbol(row));
+		}
+
+		/// <summary>
+		/// How many pixels the step draws on a cleared target the size of the screen.
+		/// </summary>
+		private int DrawnPixels(Action<SpriteBatch> draw)
+		{
+			GraphicsDevice device = fixture.Game.GraphicsDevice;
+			using (RenderTarget2D target = new RenderTarget2D(device, 1280, 768))
+			{
+				device.SetRenderTarget(target);
+				device.Clear(Color.Transparent);
+				draw(batch);
+				device.SetRenderTarget(null);
+				Color[] data = new Color[1280 * 768];
+				target.GetData(data);
+				return data.Count(c => c.A > 0);
+			}
+		}
+
+		[Fact]
+		public void AWonLineBlinksWhileStartedAndIsNotDrawnAfterStop()
+		{
+			GameplayScreen screen = NewScreen();
+			screen.GameBar.DoButton(SlotGameBarButton.Start);
+			Force(screen.Slotmachine, SlotSymbol.SevenGreen, SlotSymbol.SevenGreen, SlotSymbol.SevenGreen);
+			PayLines lines = screen.Slotmachine.PayLines;
+			WinLine line = new WinLine(fixture.Manager, null, null, lines.GetWinLines()[0], lines, screen.Slotmachine.SlotLines);
+			line.LoadContent(fixture.Manager.ContentByName("winanimation"));
+
+			line.Start();
+			Assert.True(DrawnPixels(line.Draw) > 0);
+			// the blink's 300 ms off phase
+			fixture.Run(20, line.Update);
+			Assert.Equal(0, DrawnPixels(line.Draw));
+			fixture.Run(20, line.Update);
+			Assert.True(DrawnPixels(line.Draw) > 0);
+			line.Stop();
+			Assert.Equal(0, DrawnPixels(line.Draw));
 		}
 
 		[Fact]
@@ -307,8 +356,16 @@ namespace CashSpin.Tests
 			fixture.Run(2, screen.Update);
 			Assert.Equal(GameState.Wheel, screen.State);
 
+			// dragged forward past two turns first, it still spins on to rest on the paid segment
+			for (int i = 0; i < 100; i++)
+				screen.HandleInput(new TouchCollection(), Gesture(GestureType.HorizontalDrag, new Vector2(366, 300), new Vector2(59, 0)));
+			fixture.Run(200, screen.Update);
+			float rest = float.NaN;
+			screen.Wheel.OnHit += (sender, e) => rest = (float)Field(screen.Wheel, "rot") - (float)Field(screen.Wheel, "destRot");
+
 			Flick(screen);
 			Assert.True(RunUntil(screen, () => screen.State == GameState.WheelFinished));
+			Assert.InRange(rest, -0.01f, 0.01f);
 			Assert.Equal(500, screen.Slotmachine.PayLines.WheelWin);
 			Assert.True(RunUntil(screen, () => screen.State == GameState.Normal));
 			Assert.Equal(credits + 500, screen.Logic.Punkte);

@@ -54,6 +54,11 @@ namespace CashSpin.Tests
 			Assert.True((bool)Field(particles, "enabled"));
 			fixture.Run(600, particles.Update);
 			Assert.False((bool)Field(particles, "enabled"));
+
+			// a glow waits its delay (in updates) before its 800 ms
+			particles.Start(new Vector2(640, 384), 0, 60, false, true, 1f);
+			fixture.Run(100, particles.Update);
+			Assert.True((bool)Field(particles, "enabled"));
 		}
 
 		[Fact]

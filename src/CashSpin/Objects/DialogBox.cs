@@ -230,12 +230,12 @@ namespace CashSpin.Objects
         protected void DrawCenteredText(SpriteBatch batch, string text, SpriteFont f, Color color)
         {
             Vector2 vector = TextHelper.CenterText(text, f, this.Bounds);
-            TextHelper.DrawTextEx(batch, f, text, new Vector2(this.center.X, vector.Y), TextAlignment.taCenter, 1f, color);
+            TextHelper.DrawTextEx(batch, f, text, new Vector2(this.Position.X + this.center.X, vector.Y), TextAlignment.taCenter, 1f, color);
         }
         protected void DrawCenteredText(SpriteBatch batch, string[] text, int linespace, SpriteFont f, Color color)
         {
             Vector2 vector = TextHelper.CenterText(text, f, linespace, this.Bounds);
-            TextHelper.DrawTextMultiline(batch, f, text, linespace, new Vector2(this.center.X + 3f, vector.Y + 5f), TextAlignment.taCenter, 1f, color);
+            TextHelper.DrawTextMultiline(batch, f, text, linespace, new Vector2(this.Position.X + this.center.X + 3f, vector.Y + 5f), TextAlignment.taCenter, 1f, color);
         }
         protected void DrawText(SpriteBatch batch, string text, int y, SpriteFont f, Color color)
         {
@@ -247,7 +247,7 @@ namespace CashSpin.Objects
         }
         protected void DrawText(SpriteBatch batch, string[] text, int linespace, int y, SpriteFont f, Color color)
         {
-            TextHelper.DrawTextMultiline(batch, f, text, linespace, new Vector2(this.center.X, (float)y), TextAlignment.taCenter, 1f, color);
+            TextHelper.DrawTextMultiline(batch, f, text, linespace, this.Position + new Vector2(this.center.X, (float)y), TextAlignment.taCenter, 1f, color);
         }
         protected void DrawElement(SpriteBatch batch, DialogElement element, int y, Color color)
         {

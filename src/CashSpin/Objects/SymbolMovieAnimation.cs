@@ -56,8 +56,7 @@ namespace CashSpin.Objects {
             newsma.sheet = sheet;
             newsma.Width = Width;
             newsma.Height = Height;
-            // This sets isLoaded on the source instance, not on newsma.
-            isLoaded = true;
+            newsma.isLoaded = true;
 
             return newsma;
         }

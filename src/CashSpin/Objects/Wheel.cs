@@ -139,9 +139,7 @@ namespace CashSpin.Objects
 		};
 
 		/// <summary>
-		/// 120 points, one every 3 degrees around the rim, used for the pointer collision;
-		/// UpdatePts fills indices 0..120 only if float stepping stops before 360, so the size
-		/// depends on that rounding.
+		/// 120 points, one every 3 degrees around the rim, used for the pointer collision.
 		/// </summary>
 		Vector2[] pts = new Vector2[120];
 		List<int> parsheet = new List<int>();
@@ -647,6 +645,8 @@ namespace CashSpin.Objects
 					manager.SoundManager.PlayMusicCallback("wheelintro_voice", WheelIntroCallback);
 					return;
 				}
+				// Within one turn, so the spin to destRot (at least two turns) always goes forward.
+				rot %= MathHelper.TwoPi;
 				startRot = rot;
 
 				// GetNumberRange(0, Count) is used as an index into parsheet, so its upper bound
@@ -842,7 +842,7 @@ namespace CashSpin.Objects
 		{
 			int index = 0;
 			float t = 0;
-			while(MathHelper.ToDegrees(t) <= 360)
+			while(index < pts.Length)
 			{
 				Vector2 o = new Vector2(366, 534) - new Vector2(0, partHeight * scale + 25);
 				pts[index] = RotateVector2(o, t + rot, new Vector2(366, 534));

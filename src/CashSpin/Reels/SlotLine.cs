@@ -311,15 +311,13 @@ namespace CashSpin.Reels
         {
             for (int i = 0; i < ReelInfo.ReelCount; i++)
             {
-                slots[i] = (int)matrix.GetValues(lineIndex, i);
+                stops[i] = (int)matrix.GetValues(lineIndex, i);
             }
 
             int[] stripe = new int[virtualReel.SlotCount];
-            // GenerateStripe may change reelIndex through ref. The saved matrix value replaces it
-            // straight after.
-            slotMachine.PARSheet.GenerateStripe(stripe, LineIndex, ReelInfo.ReelCount, ref reelIndex);
-
+            // The saved reel index rebuilds the strip around the saved stop.
             reelIndex = matrix.ReelIndex[lineIndex];
+            slotMachine.PARSheet.GenerateStripe(stripe, LineIndex, ReelInfo.ReelCount, ref reelIndex);
 
             for (int i = this.slots.GetLowerBound(0); i <= this.slots.GetUpperBound(0); i++)
                 this.slots[i] = stripe[i];
@@ -402,13 +400,12 @@ namespace CashSpin.Reels
 
         public void Restore(SlotMatrix matrix)
         {
-            // The four tail slots all get the row-0 symbol, while stops takes all four rows
-            // separately.
+            // The four tail slots and stops take the four rows.
             int[] temp = virtualReel.GetSlots;
             temp[virtualReel.SlotCount - 5] = (int)matrix.GetValues(lineIndex, 0);
-            temp[virtualReel.SlotCount - 4] = (int)matrix.GetValues(lineIndex, 0);
-            temp[virtualReel.SlotCount - 3] = (int)matrix.GetValues(lineIndex, 0);
-            temp[virtualReel.SlotCount - 2] = (int)matrix.GetValues(lineIndex, 0);
+            temp[virtualReel.SlotCount - 4] = (int)matrix.GetValues(lineIndex, 1);
+            temp[virtualReel.SlotCount - 3] = (int)matrix.GetValues(lineIndex, 2);
+            temp[virtualReel.SlotCount - 2] = (int)matrix.GetValues(lineIndex, 3);
             virtualReel.SetSlots(temp);
 
             stops[0] = (int)matrix.GetValues(lineIndex, 0);

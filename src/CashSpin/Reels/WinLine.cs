@@ -75,11 +75,15 @@ namespace CashSpin.Reels
 
 		public override void Draw(SpriteBatch spriteBatch)
 		{
-			if (!line.Scatter)
+			// Render draws the children too; off-phases of the blink and a stopped line draw no line.
+			if (!line.Scatter && visstate)
 			{
 				Render(spriteBatch);
 			}
-			base.Draw(spriteBatch);
+			else
+			{
+				base.Draw(spriteBatch);
+			}
 		}
 
 		public override void Update(GameTime gameTime)

@@ -111,6 +111,10 @@ namespace CashSpin.Reels
 						manager.SoundManager.FadeOutMusic(assetName, TimeSpan.FromMilliseconds(200.0));
 					}
 				}
+				else
+				{
+					manager.SoundManager.StopMusic(assetName);
+				}
 				enabled = false;
 			}
 		}

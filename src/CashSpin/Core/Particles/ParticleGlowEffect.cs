@@ -31,13 +31,13 @@ namespace CashSpin.Core.Particles
     {
       this.texture = texture;
       this.drawPosition = position;
+      this.delay = delay;
       this.animation.Start(TimeSpan.FromMilliseconds(800.0), 1);
     }
 
     public void Update(GameTime gameTime)
     {
-      // The delay field is never set from Start's argument, so it stays 0 and the glow starts at
-      // once.
+      // The delay is counted in Update calls before the glow starts.
       if (this.delay > 0)
         --this.delay;
       else

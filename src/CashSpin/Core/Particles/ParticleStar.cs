@@ -43,9 +43,6 @@ namespace CashSpin.Core.Particles
       this.state = 0;
       this.enabled = true;
       this.delta = TimeSpan.Zero;
-      // Overrides any Speed set before Start, so every star begins with a burst of 4 and slows to
-      // 2.3.
-      this.Speed = 4f;
       this.rot = 0.0f;
     }
 
@@ -62,7 +59,7 @@ namespace CashSpin.Core.Particles
       this.position.X = this.position.X + this.Speed;
       this.drawPosition = this.RotateVector2(this.position, MathHelper.ToRadians(this.Angle), this.Center);
       this.drawPosition = this.RotateVector2(this.drawPosition, this.rot, this.Center);
-      // Slows by 0.1 per frame from 4 down to 2.3, which takes 17 frames, then clamps to 2.3.
+      // Slows by 0.1 per frame from Speed down to 2.3 (from 4, 17 frames), then clamps to 2.3.
       if (this.Speed > 2.3f)
         this.Speed -= 0.1f;
       else if (this.Speed < 2.3f)

@@ -37,9 +37,8 @@ namespace CashSpin.Core.Particles
       this.delay = delay;
       for (int index = 0; index < count; ++index)
       {
-          // This overload ignores nothing but always uses a 560 ms lifetime and a speed of 2.3,
-          // and ParticleStar.Start raises the speed to 4 anyway.
-          this.AddParticle(texture, center, angle, TimeSpan.FromMilliseconds(560.0), 2.3f);
+          // This overload always uses a 560 ms lifetime and a burst speed of 4.
+          this.AddParticle(texture, center, angle, TimeSpan.FromMilliseconds(560.0), 4f);
         angle += num;
       }
       this.enabled = true;

@@ -17,6 +17,7 @@ namespace RENNONEX.Core.AdNetworks.AdMob
 		public event EventHandler AdLoaded;
 		public event EventHandler AdClosed;
 		public event EventHandler AdOpend;
+		public event EventHandler AdFailedToLoad;
 
 
 		// AdListener
@@ -39,6 +40,13 @@ namespace RENNONEX.Core.AdNetworks.AdMob
 			if (this.AdOpend != null)
 				this.AdOpend(this, EventArgs.Empty);
 		}
+
+
+		public override void OnAdFailedToLoad(int errorCode)
+		{
+			if (this.AdFailedToLoad != null)
+				this.AdFailedToLoad(this, EventArgs.Empty);
+		}
 	}
 
 
@@ -49,7 +57,7 @@ namespace RENNONEX.Core.AdNetworks.AdMob
 
 		/// <summary>
 		/// Set while a request or a shown ad is pending, so ShowAd does nothing until the ad is
-		/// closed.
+		/// closed or fails to load.
 		/// </summary>
 		private static bool active = false;
 		private static int counter;
@@ -71,6 +79,8 @@ namespace RENNONEX.Core.AdNetworks.AdMob
 			listener = new adListener();
 			listener.AdLoaded += new EventHandler(Listener_AdLoaded);
 			listener.AdClosed += new EventHandler(listener_AdClosed);
+			// A request that fails to load ends as a closed ad does.
+			listener.AdFailedToLoad += new EventHandler(listener_AdClosed);
 
 			ad.AdListener = listener;
 		}
@@ -100,10 +110,10 @@ namespace RENNONEX.Core.AdNetworks.AdMob
 
 			AdRequest.Builder b = new AdRequest.Builder();
 
-			ad.LoadAd(b.Build());
-			// active is set after LoadAd, and only AdClosed clears it, so a load that never ends
-			// in a close keeps further requests blocked.
+			// active is set before LoadAd, so a close or a failed load that the SDK reports at
+			// once clears it.
 			active = true;
+			ad.LoadAd(b.Build());
 			counter++;
 		}
 
