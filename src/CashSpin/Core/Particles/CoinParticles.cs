@@ -62,10 +62,10 @@ namespace CashSpin.Core.Particles
       for (int index = 0; index < count; ++index)
         this.items.Add(new Coin()
         {
-          Position = new Vector2((float) CasinoRNG.GetNumberRange(340, 940), 700f),
-          Velocity = new Vector2((float) CasinoRNG.GetNumberRange(-60, 61) / 10f, -(float) CasinoRNG.GetNumberRange(140, 220) / 10f),
-          Angle = (float) CasinoRNG.GetNumberRange(0, 360),
-          Scale = (float) CasinoRNG.GetNumberRange(60, 101) / 100f
+          Position = new Vector2(CasinoRNG.GetNumberRange(340, 940), 700f),
+          Velocity = new Vector2(CasinoRNG.GetNumberRange(-60, 61) / 10f, -CasinoRNG.GetNumberRange(140, 220) / 10f),
+          Angle = CasinoRNG.GetNumberRange(0, 360),
+          Scale = CasinoRNG.GetNumberRange(60, 101) / 100f
         });
     }
 
@@ -78,7 +78,7 @@ namespace CashSpin.Core.Particles
 
     public override void UnLoadContent()
     {
-      this.textureCoin = (Texture2D) null;
+      this.textureCoin = null;
       base.UnLoadContent();
     }
 
@@ -109,12 +109,12 @@ namespace CashSpin.Core.Particles
     {
       if (this.textureCoin == null || this.items.Count == 0)
         return;
-      Vector2 origin = new Vector2((float) (this.textureCoin.Width / 2), (float) (this.textureCoin.Height / 2));
+      Vector2 origin = new Vector2(this.textureCoin.Width / 2, this.textureCoin.Height / 2);
       SpriteBatchExtension.Begin(spriteBatch);
       try
       {
         foreach (Coin coin in this.items)
-          spriteBatch.Draw(this.textureCoin, coin.Position, new Rectangle?(), this.FadeColor, MathHelper.ToRadians(coin.Angle), origin, coin.Scale, SpriteEffects.None, 0.0f);
+          spriteBatch.Draw(this.textureCoin, coin.Position, null, this.FadeColor, MathHelper.ToRadians(coin.Angle), origin, coin.Scale, SpriteEffects.None, 0.0f);
       }
       finally
       {

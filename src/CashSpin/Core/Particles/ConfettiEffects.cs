@@ -47,14 +47,14 @@ namespace CashSpin.Core.Particles
     {
       // GetNumberRange(0, 6) indexes this array, so the upper bound must be exclusive and the
       // array must keep six colors.
-      Color[] colorArray = { Color.Blue, Color.Yellow, Color.Red, Color.Fuchsia, Color.White, Color.Lime };
+      Color[] colors = { Color.Blue, Color.Yellow, Color.Red, Color.Fuchsia, Color.White, Color.Lime };
       for (int index = 0; index < 90; ++index)
       {
         // Spawns 90 pieces above the top edge, between 30 and 400 px up, across x from 0 to 800.
         // Each piece costs one list entry until it fades.
-        Vector2 position = new Vector2(0.0f, (float) -CasinoRNG.GetNumberRange(30, 400));
-        position.X = (float) CasinoRNG.GetNumberRange(0, 800);
-        this.Start(position, CasinoRNG.GetNumberRange(0, 100), 1f, colorArray[CasinoRNG.GetNumberRange(0, 6)]);
+        Vector2 position = new Vector2(0.0f, -CasinoRNG.GetNumberRange(30, 400));
+        position.X = CasinoRNG.GetNumberRange(0, 800);
+        this.Start(position, CasinoRNG.GetNumberRange(0, 100), 1f, colors[CasinoRNG.GetNumberRange(0, 6)]);
       }
     }
 
@@ -62,8 +62,8 @@ namespace CashSpin.Core.Particles
     {
       for (int index = 0; index < 90; ++index)
       {
-        Vector2 position = new Vector2(0.0f, (float) -CasinoRNG.GetNumberRange(30, 400));
-        position.X = (float) CasinoRNG.GetNumberRange(0, 800);
+        Vector2 position = new Vector2(0.0f, -CasinoRNG.GetNumberRange(30, 400));
+        position.X = CasinoRNG.GetNumberRange(0, 800);
         this.Start(position, CasinoRNG.GetNumberRange(0, 100), 1f, color);
       }
     }
@@ -77,18 +77,18 @@ namespace CashSpin.Core.Particles
     {
       if (this.enabled)
       {
-        List<ParticleConfetti> particleConfettiList = new List<ParticleConfetti>();
+        List<ParticleConfetti> finished = new List<ParticleConfetti>();
         for (int index = 0; index < this.items.Count; ++index)
         {
           if (this.items[index].Enabled)
           {
             this.items[index].Update(gameTime);
             if (!this.items[index].Enabled)
-              particleConfettiList.Add(this.items[index]);
+              finished.Add(this.items[index]);
           }
         }
-        for (int index = 0; index < particleConfettiList.Count; ++index)
-          this.items.Remove(particleConfettiList[index]);
+        for (int index = 0; index < finished.Count; ++index)
+          this.items.Remove(finished[index]);
         // Turns off once no pieces remain; Draw then skips its batch entirely.
         this.enabled = this.items.Count > 0;
       }

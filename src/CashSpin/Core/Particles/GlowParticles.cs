@@ -104,19 +104,19 @@ namespace CashSpin.Core.Particles
         {
             if(enabled)
             {
-                var flag = 0;
+                var fadedIn = 0;
                 for (int i = 0; i < items.Count; i++)
                 {
                     if (items[i].Enabled)
                         items[i].Update(gameTime);
 
                     if (items[i].ParticleState > 0)
-                        flag++;
+                        fadedIn++;
                 }
 
-                // The flag > 0 check keeps an empty list from counting as "all faded in", since 0
-                // == 0.
-                if (flag > 0 && flag == items.Count)
+                // The fadedIn > 0 check keeps an empty list from counting as "all faded in", since
+                // 0 == 0.
+                if (fadedIn > 0 && fadedIn == items.Count)
                     renderFlag = true;
 
                 // Walks backwards so RemoveAt does not shift an unchecked item into the current

@@ -42,9 +42,9 @@ namespace CashSpin.Core.Particles
       this.delta = TimeSpan.Zero;
       // Start randomizes angle, speed and scale, which overrides the Scale and Speed the caller
       // set.
-      this.Angle = (float) CasinoRNG.GetNumberRange(0, 360);
+      this.Angle = CasinoRNG.GetNumberRange(0, 360);
       this.Speed = 2.7f;
-      this.Scale = (float) CasinoRNG.GetNumberRange(50, 101) / 100f;
+      this.Scale = CasinoRNG.GetNumberRange(50, 101) / 100f;
       // Roughly 4 of 10 pieces flip vertically, and about half of the rest flip horizontally. The
       // others keep the effect field's existing value.
       if (CasinoRNG.GetNumberRange(0, 10) > 5)
@@ -61,7 +61,7 @@ namespace CashSpin.Core.Particles
 
     public void Draw(SpriteBatch batch)
     {
-      batch.Draw(this.Texture, this.Position, new Rectangle?(), this.Color * this.fade, MathHelper.ToRadians(this.Angle), Vector2.Zero, this.Scale, this.effect, 0.0f);
+      batch.Draw(this.Texture, this.Position, null, this.Color * this.fade, MathHelper.ToRadians(this.Angle), Vector2.Zero, this.Scale, this.effect, 0.0f);
     }
 
     public void Update(GameTime gameTime)
@@ -69,14 +69,14 @@ namespace CashSpin.Core.Particles
       if (!this.enabled)
         return;
       // Moves per frame: 2.7 px down, 0.02 px right, and 0.5 degrees of spin.
-      this.Position.Y = this.Position.Y + this.Speed;
-      this.Position.X = this.Position.X + 0.02f;
-      this.Angle = this.Angle + 0.5f;
+      this.Position.Y += this.Speed;
+      this.Position.X += 0.02f;
+      this.Angle += 0.5f;
       switch (this.state)
       {
         case 0:
           this.delta += gameTime.ElapsedGameTime;
-          if (!(this.delta > this.LifeTime))
+          if (this.delta <= this.LifeTime)
             break;
           this.state = 1;
           this.animation.Start(TimeSpan.FromMilliseconds(400.0), -1);

@@ -32,8 +32,7 @@ namespace CashSpin.Core.Particles
       ParticleStarSystem particleStarSystem = new ParticleStarSystem();
       particleStarSystem.ParticleColor = color;
       particleStarSystem.Scale = scale;
-      // Passes a fresh Vector2 copy of position.
-      particleStarSystem.Start(new Vector2(position.X, position.Y), this.textureParticle, count, delay);
+      particleStarSystem.Start(position, this.textureParticle, count, delay);
       this.items.Add(particleStarSystem);
       ParticleGlowEffect particleGlowEffect = new ParticleGlowEffect();
       particleGlowEffect.Color = color;
@@ -50,7 +49,7 @@ namespace CashSpin.Core.Particles
       ParticleStarSystem particleStarSystem = new ParticleStarSystem();
       particleStarSystem.ParticleColor = color;
       particleStarSystem.Scale = scale;
-      particleStarSystem.Start(new Vector2(position.X, position.Y), this.textureParticle, count, delay, lifeTime, speed);
+      particleStarSystem.Start(position, this.textureParticle, count, delay, lifeTime, speed);
       this.items.Add(particleStarSystem);
       ParticleGlowEffect particleGlowEffect = new ParticleGlowEffect();
       particleGlowEffect.Color = color;
@@ -117,30 +116,30 @@ namespace CashSpin.Core.Particles
     {
       if (this.enabled)
       {
-        List<ParticleStarSystem> particleStarSystemList = new List<ParticleStarSystem>();
+        List<ParticleStarSystem> finishedItems = new List<ParticleStarSystem>();
         for (int index = 0; index < this.items.Count; ++index)
         {
           if (this.items[index].Enabled)
           {
             this.items[index].Update(gameTime);
             if (!this.items[index].Enabled)
-              particleStarSystemList.Add(this.items[index]);
+              finishedItems.Add(this.items[index]);
           }
         }
-        for (int index = 0; index < particleStarSystemList.Count; ++index)
-          this.items.Remove(particleStarSystemList[index]);
-        List<ParticleGlowEffect> particleGlowEffectList = new List<ParticleGlowEffect>();
+        for (int index = 0; index < finishedItems.Count; ++index)
+          this.items.Remove(finishedItems[index]);
+        List<ParticleGlowEffect> finishedGlows = new List<ParticleGlowEffect>();
         for (int index = 0; index < this.glows.Count; ++index)
         {
           if (this.glows[index].Enabled)
           {
             this.glows[index].Update(gameTime);
             if (!this.glows[index].Enabled)
-              particleGlowEffectList.Add(this.glows[index]);
+              finishedGlows.Add(this.glows[index]);
           }
         }
-        for (int index = 0; index < particleGlowEffectList.Count; ++index)
-          this.glows.Remove(particleGlowEffectList[index]);
+        for (int index = 0; index < finishedGlows.Count; ++index)
+          this.glows.Remove(finishedGlows[index]);
         // Stays enabled while any burst or glow remains; items that are finished have already been
         // removed above.
         this.enabled = this.items.Count > 0 || this.glows.Count > 0;

@@ -60,19 +60,19 @@ namespace CashSpin.Core.Particles
 
     protected void Burst()
     {
-      Color[] colorArray = { Color.Gold, Color.Red, Color.White, Color.Lime, Color.Fuchsia, Color.Cyan };
-      Vector2 center = new Vector2((float) CasinoRNG.GetNumberRange(200, 1080), (float) CasinoRNG.GetNumberRange(120, 400));
-      Color color = colorArray[CasinoRNG.GetNumberRange(0, 6)];
+      Color[] colors = { Color.Gold, Color.Red, Color.White, Color.Lime, Color.Fuchsia, Color.Cyan };
+      Vector2 center = new Vector2(CasinoRNG.GetNumberRange(200, 1080), CasinoRNG.GetNumberRange(120, 400));
+      Color color = colors[CasinoRNG.GetNumberRange(0, 6)];
       for (int index = 0; index < 48; ++index)
       {
-        float angle = MathHelper.TwoPi * (float) index / 48f;
-        float speed = (float) CasinoRNG.GetNumberRange(30, 61) / 10f;
+        float angle = MathHelper.TwoPi * index / 48f;
+        float speed = CasinoRNG.GetNumberRange(30, 61) / 10f;
         this.items.Add(new Spark()
         {
           Position = center,
-          Velocity = new Vector2((float) Math.Cos((double) angle), (float) Math.Sin((double) angle)) * speed,
+          Velocity = new Vector2((float) Math.Cos(angle), (float) Math.Sin(angle)) * speed,
           Color = color,
-          Life = TimeSpan.FromMilliseconds((double) CasinoRNG.GetNumberRange(700, 1200))
+          Life = TimeSpan.FromMilliseconds(CasinoRNG.GetNumberRange(700, 1200))
         });
       }
     }
@@ -86,7 +86,7 @@ namespace CashSpin.Core.Particles
 
     public override void UnLoadContent()
     {
-      this.textureSpark = (Texture2D) null;
+      this.textureSpark = null;
       base.UnLoadContent();
     }
 
@@ -116,14 +116,14 @@ namespace CashSpin.Core.Particles
     {
       if (this.textureSpark == null || this.items.Count == 0)
         return;
-      Vector2 origin = new Vector2((float) (this.textureSpark.Width / 2), (float) (this.textureSpark.Height / 2));
+      Vector2 origin = new Vector2(this.textureSpark.Width / 2, this.textureSpark.Height / 2);
       SpriteBatchExtension.Begin(spriteBatch, SpriteSortMode.Deferred, BlendState.Additive);
       try
       {
         foreach (Spark spark in this.items)
         {
           float fade = 1f - (float) (spark.Age.TotalMilliseconds / spark.Life.TotalMilliseconds);
-          spriteBatch.Draw(this.textureSpark, spark.Position, new Rectangle?(), spark.Color * fade * this.transitionPosition, 0.0f, origin, 0.5f, SpriteEffects.None, 0.0f);
+          spriteBatch.Draw(this.textureSpark, spark.Position, null, spark.Color * fade * this.transitionPosition, 0.0f, origin, 0.5f, SpriteEffects.None, 0.0f);
         }
       }
       finally

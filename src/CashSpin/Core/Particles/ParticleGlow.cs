@@ -45,20 +45,20 @@ namespace CashSpin.Core.Particles
     public void Start()
     {
       // Spread over the screen above the game bar, drifting slowly upwards.
-      this.position = new Vector2((float) CasinoRNG.GetNumberRange(0, 1280), (float) CasinoRNG.GetNumberRange(0, 668));
-      this.velocity = new Vector2((float) CasinoRNG.GetNumberRange(-4, 4) * 0.1f, -(float) CasinoRNG.GetNumberRange(2, 10) * 0.1f);
-      this.scale = (float) CasinoRNG.GetNumberRange(50, 101) / 100f;
-      this.lifeTime = TimeSpan.FromMilliseconds((double) CasinoRNG.GetNumberRange(800, 2000));
+      this.position = new Vector2(CasinoRNG.GetNumberRange(0, 1280), CasinoRNG.GetNumberRange(0, 668));
+      this.velocity = new Vector2(CasinoRNG.GetNumberRange(-4, 4) * 0.1f, -CasinoRNG.GetNumberRange(2, 10) * 0.1f);
+      this.scale = CasinoRNG.GetNumberRange(50, 101) / 100f;
+      this.lifeTime = TimeSpan.FromMilliseconds(CasinoRNG.GetNumberRange(800, 2000));
       this.delta = TimeSpan.Zero;
       this.fade = 0.0f;
       this.state = 0;
       this.enabled = true;
-      this.animation.Start(TimeSpan.FromMilliseconds((double) CasinoRNG.GetNumberRange(200, 600)), 1);
+      this.animation.Start(TimeSpan.FromMilliseconds(CasinoRNG.GetNumberRange(200, 600)), 1);
     }
 
     public void Release()
     {
-      this.Animation = (Texture2D) null;
+      this.Animation = null;
       this.enabled = false;
     }
 
@@ -78,7 +78,7 @@ namespace CashSpin.Core.Particles
           break;
         case 1:
           this.delta += gameTime.ElapsedGameTime;
-          if (!(this.delta > this.lifeTime))
+          if (this.delta <= this.lifeTime)
             break;
           this.state = 2;
           this.animation.Start(TimeSpan.FromMilliseconds(400.0), -1);
@@ -97,8 +97,8 @@ namespace CashSpin.Core.Particles
     {
       if (!this.enabled || this.Animation == null)
         return;
-      Vector2 origin = new Vector2((float) (this.Animation.Width / 2), (float) (this.Animation.Height / 2));
-      batch.Draw(this.Animation, this.position, new Rectangle?(), Color.White * this.fade, 0.0f, origin, this.scale, SpriteEffects.None, 0.0f);
+      Vector2 origin = new Vector2(this.Animation.Width / 2, this.Animation.Height / 2);
+      batch.Draw(this.Animation, this.position, null, Color.White * this.fade, 0.0f, origin, this.scale, SpriteEffects.None, 0.0f);
     }
   }
 }

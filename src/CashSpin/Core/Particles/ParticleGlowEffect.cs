@@ -58,10 +58,10 @@ namespace CashSpin.Core.Particles
       }
       else
       {
-        float num = this.Scale + this.animation.Position;
+        float size = this.Scale + this.animation.Position;
         // Offsets by 64·(1 - size) on each axis to keep a 128 px texture centered as it scales.
         // Example: at size 1.5 the offset is -32,-32.
-        batch.Draw(this.texture, this.drawPosition + new Vector2(64f - 64f * num, 64f - 64f * num), new Rectangle?(), this.Color * (1f - this.animation.Position), 0.0f, Vector2.Zero, num, SpriteEffects.None, 0.0f);
+        batch.Draw(this.texture, this.drawPosition + new Vector2(64f - 64f * size, 64f - 64f * size), null, this.Color * (1f - this.animation.Position), 0.0f, Vector2.Zero, size, SpriteEffects.None, 0.0f);
       }
     }
   }

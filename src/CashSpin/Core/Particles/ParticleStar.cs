@@ -48,7 +48,7 @@ namespace CashSpin.Core.Particles
 
     public void Draw(SpriteBatch batch)
     {
-        batch.Draw(this.Texture, this.drawPosition, new Rectangle?(), this.Color * this.fade, 0.0f, Vector2.Zero, this.Scale, SpriteEffects.None, 0.0f);
+        batch.Draw(this.Texture, this.drawPosition, null, this.Color * this.fade, 0.0f, Vector2.Zero, this.Scale, SpriteEffects.None, 0.0f);
     }
 
     public void Update(GameTime gameTime)
@@ -56,7 +56,7 @@ namespace CashSpin.Core.Particles
       if (!this.enabled)
         return;
       // Movement is counted per frame, not per elapsed time, so distance depends on frame rate.
-      this.position.X = this.position.X + this.Speed;
+      this.position.X += this.Speed;
       this.drawPosition = this.RotateVector2(this.position, MathHelper.ToRadians(this.Angle), this.Center);
       this.drawPosition = this.RotateVector2(this.drawPosition, this.rot, this.Center);
       // Slows by 0.1 per frame from Speed down to 2.3 (from 4, 17 frames), then clamps to 2.3.
@@ -68,7 +68,7 @@ namespace CashSpin.Core.Particles
       {
             case 0:
             this.delta += gameTime.ElapsedGameTime;
-                if (!(this.delta > this.LifeTime))
+                if (this.delta <= this.LifeTime)
                     break;
             this.state = 1;
             // The animation runs in reverse (-1), so Position and fade go from 1 to 0.
@@ -96,12 +96,10 @@ namespace CashSpin.Core.Particles
     /// </summary>
     private Vector2 RotateVector2(Vector2 point, float radians, Vector2 pivot)
     {
-      float num1 = (float) Math.Cos((double) radians);
-      float num2 = (float) Math.Sin((double) radians);
-      Vector2 vector2;
-      vector2.X = point.X - pivot.X;
-      vector2.Y = point.Y - pivot.Y;
-      return new Vector2() { X = (vector2.X * num1 - vector2.Y * num2 + pivot.X), Y = (vector2.X * num2 + vector2.Y * num1 + pivot.Y) };
+      float cos = (float) Math.Cos(radians);
+      float sin = (float) Math.Sin(radians);
+      Vector2 offset = point - pivot;
+      return new Vector2(offset.X * cos - offset.Y * sin + pivot.X, offset.X * sin + offset.Y * cos + pivot.Y);
     }
   }
 }

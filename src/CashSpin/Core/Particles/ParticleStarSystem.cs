@@ -32,27 +32,27 @@ namespace CashSpin.Core.Particles
       // The step is 360/count degrees and the first star sits at one step, not at 0. For count 4
       // the angles are 90, 180, 270 and 360. A count of 0 adds no stars and leaves the system
       // enabled until its first real update.
-      float num = 360f / (float) count;
-      float angle = num;
+      float step = 360f / count;
+      float angle = step;
       this.delay = delay;
       for (int index = 0; index < count; ++index)
       {
           // This overload always uses a 560 ms lifetime and a burst speed of 4.
           this.AddParticle(texture, center, angle, TimeSpan.FromMilliseconds(560.0), 4f);
-        angle += num;
+        angle += step;
       }
       this.enabled = true;
     }
 
     public void Start(Vector2 center, Texture2D texture, int count, int delay, TimeSpan lifeTime, float speed)
     {
-      float num = 360f / (float) count;
-      float angle = num;
+      float step = 360f / count;
+      float angle = step;
       this.delay = delay;
       for (int index = 0; index < count; ++index)
       {
         this.AddParticle(texture, center, angle, lifeTime, speed);
-        angle += num;
+        angle += step;
       }
       this.enabled = true;
     }
@@ -66,18 +66,18 @@ namespace CashSpin.Core.Particles
         --this.delay;
       else
       {
-        List<ParticleStar> particleStarList = new List<ParticleStar>();
+        List<ParticleStar> finished = new List<ParticleStar>();
         for (int index = 0; index < this.particles.Count; ++index)
         {
           if (this.particles[index].Enabled)
           {
             this.particles[index].Update(gameTime);
             if (!this.particles[index].Enabled)
-              particleStarList.Add(this.particles[index]);
+              finished.Add(this.particles[index]);
           }
         }
-        for (int index = 0; index < particleStarList.Count; ++index)
-          this.particles.Remove(particleStarList[index]);
+        for (int index = 0; index < finished.Count; ++index)
+          this.particles.Remove(finished[index]);
         // The system switches itself off once every star has faded, so the owner can drop it.
         this.enabled = this.particles.Count > 0;
       }

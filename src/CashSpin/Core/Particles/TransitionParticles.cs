@@ -109,7 +109,6 @@ namespace CashSpin.Core.Particles
                     {
                         _fade = 1;
                         _state = 1;
-                        _state = 1;
                     }
 
                     break;
@@ -188,35 +187,35 @@ namespace CashSpin.Core.Particles
 
             // First copy of the base set, shifted by (10,10), all additive, each 400 ms later. For
             // example, (640,384) at 0 ms becomes (650,394) at 400 ms.
-            Vector2 ex1 = new Vector2(10, 10);
+            Vector2 offset = new Vector2(10, 10);
 
-            AddItem(new Vector2(640, 384) + ex1, TimeSpan.Zero + TimeSpan.FromMilliseconds(400), true);
-            AddItem(new Vector2(354, 512 - 112) + ex1, TimeSpan.FromMilliseconds(600) + TimeSpan.FromMilliseconds(400), true);
-            AddItem(new Vector2(672 + 128, 512 + 24) + ex1, TimeSpan.FromMilliseconds(300) + TimeSpan.FromMilliseconds(400), true);
-            AddItem(new Vector2(354, 278) + ex1, TimeSpan.FromMilliseconds(700) + TimeSpan.FromMilliseconds(400), true);
-            AddItem(new Vector2(1024 + 28, 256 + 2) + ex1, TimeSpan.FromMilliseconds(500) + TimeSpan.FromMilliseconds(400), true);
-            AddItem(new Vector2(832 + 224, 128 - 6) + ex1, TimeSpan.FromMilliseconds(800) + TimeSpan.FromMilliseconds(400), true);
-            AddItem(new Vector2(536 + 128, 384) + ex1, TimeSpan.FromMilliseconds(900) + TimeSpan.FromMilliseconds(400), true);
-            AddItem(new Vector2(52 + 168, 512 + 74) + ex1, TimeSpan.FromMilliseconds(800) + TimeSpan.FromMilliseconds(400), true);
-            AddItem(new Vector2(992 + 124, 512 + 108) + ex1, TimeSpan.FromMilliseconds(1000) + TimeSpan.FromMilliseconds(400), true);
-            AddItem(new Vector2(26 + 128, 0 + 134) + ex1, TimeSpan.FromMilliseconds(700) + TimeSpan.FromMilliseconds(400), true);
-            AddItem(new Vector2(538 + 128, 64 + 130) + ex1, TimeSpan.FromMilliseconds(1100) + TimeSpan.FromMilliseconds(400), true);
+            AddItem(new Vector2(640, 384) + offset, TimeSpan.Zero + TimeSpan.FromMilliseconds(400), true);
+            AddItem(new Vector2(354, 512 - 112) + offset, TimeSpan.FromMilliseconds(600) + TimeSpan.FromMilliseconds(400), true);
+            AddItem(new Vector2(672 + 128, 512 + 24) + offset, TimeSpan.FromMilliseconds(300) + TimeSpan.FromMilliseconds(400), true);
+            AddItem(new Vector2(354, 278) + offset, TimeSpan.FromMilliseconds(700) + TimeSpan.FromMilliseconds(400), true);
+            AddItem(new Vector2(1024 + 28, 256 + 2) + offset, TimeSpan.FromMilliseconds(500) + TimeSpan.FromMilliseconds(400), true);
+            AddItem(new Vector2(832 + 224, 128 - 6) + offset, TimeSpan.FromMilliseconds(800) + TimeSpan.FromMilliseconds(400), true);
+            AddItem(new Vector2(536 + 128, 384) + offset, TimeSpan.FromMilliseconds(900) + TimeSpan.FromMilliseconds(400), true);
+            AddItem(new Vector2(52 + 168, 512 + 74) + offset, TimeSpan.FromMilliseconds(800) + TimeSpan.FromMilliseconds(400), true);
+            AddItem(new Vector2(992 + 124, 512 + 108) + offset, TimeSpan.FromMilliseconds(1000) + TimeSpan.FromMilliseconds(400), true);
+            AddItem(new Vector2(26 + 128, 0 + 134) + offset, TimeSpan.FromMilliseconds(700) + TimeSpan.FromMilliseconds(400), true);
+            AddItem(new Vector2(538 + 128, 64 + 130) + offset, TimeSpan.FromMilliseconds(1100) + TimeSpan.FromMilliseconds(400), true);
 
             // Second copy, shifted by (10,480). For example, (640,384) becomes (650,864), with the
             // same extra 400 ms.
-            ex1 = new Vector2(10, 480);
+            offset = new Vector2(10, 480);
 
-            AddItem(new Vector2(640, 384) + ex1, TimeSpan.Zero + TimeSpan.FromMilliseconds(400), true);
-            AddItem(new Vector2(354, 512 - 112) + ex1, TimeSpan.FromMilliseconds(600) + TimeSpan.FromMilliseconds(400), true);
-            AddItem(new Vector2(672 + 128, 512 + 24) + ex1, TimeSpan.FromMilliseconds(300) + TimeSpan.FromMilliseconds(400), true);
-            AddItem(new Vector2(354, 278) + ex1, TimeSpan.FromMilliseconds(700) + TimeSpan.FromMilliseconds(400), true);
-            AddItem(new Vector2(1024 + 28, 256 + 2) + ex1, TimeSpan.FromMilliseconds(500) + TimeSpan.FromMilliseconds(400), true);
-            AddItem(new Vector2(832 + 224, 128 - 6) + ex1, TimeSpan.FromMilliseconds(800) + TimeSpan.FromMilliseconds(400), true);
-            AddItem(new Vector2(536 + 128, 384) + ex1, TimeSpan.FromMilliseconds(900) + TimeSpan.FromMilliseconds(400), true);
-            AddItem(new Vector2(52 + 168, 512 + 74) + ex1, TimeSpan.FromMilliseconds(800) + TimeSpan.FromMilliseconds(400), true);
-            AddItem(new Vector2(992 + 124, 512 + 108) + ex1, TimeSpan.FromMilliseconds(1000) + TimeSpan.FromMilliseconds(400), true);
-            AddItem(new Vector2(26 + 128, 0 + 134) + ex1, TimeSpan.FromMilliseconds(700) + TimeSpan.FromMilliseconds(400), true);
-            AddItem(new Vector2(538 + 128, 64 + 130) + ex1, TimeSpan.FromMilliseconds(1100) + TimeSpan.FromMilliseconds(400), true);
+            AddItem(new Vector2(640, 384) + offset, TimeSpan.Zero + TimeSpan.FromMilliseconds(400), true);
+            AddItem(new Vector2(354, 512 - 112) + offset, TimeSpan.FromMilliseconds(600) + TimeSpan.FromMilliseconds(400), true);
+            AddItem(new Vector2(672 + 128, 512 + 24) + offset, TimeSpan.FromMilliseconds(300) + TimeSpan.FromMilliseconds(400), true);
+            AddItem(new Vector2(354, 278) + offset, TimeSpan.FromMilliseconds(700) + TimeSpan.FromMilliseconds(400), true);
+            AddItem(new Vector2(1024 + 28, 256 + 2) + offset, TimeSpan.FromMilliseconds(500) + TimeSpan.FromMilliseconds(400), true);
+            AddItem(new Vector2(832 + 224, 128 - 6) + offset, TimeSpan.FromMilliseconds(800) + TimeSpan.FromMilliseconds(400), true);
+            AddItem(new Vector2(536 + 128, 384) + offset, TimeSpan.FromMilliseconds(900) + TimeSpan.FromMilliseconds(400), true);
+            AddItem(new Vector2(52 + 168, 512 + 74) + offset, TimeSpan.FromMilliseconds(800) + TimeSpan.FromMilliseconds(400), true);
+            AddItem(new Vector2(992 + 124, 512 + 108) + offset, TimeSpan.FromMilliseconds(1000) + TimeSpan.FromMilliseconds(400), true);
+            AddItem(new Vector2(26 + 128, 0 + 134) + offset, TimeSpan.FromMilliseconds(700) + TimeSpan.FromMilliseconds(400), true);
+            AddItem(new Vector2(538 + 128, 64 + 130) + offset, TimeSpan.FromMilliseconds(1100) + TimeSpan.FromMilliseconds(400), true);
         }
 
         SimpleTimer timer = new SimpleTimer();
@@ -312,18 +311,18 @@ namespace CashSpin.Core.Particles
 
                 }
 
-                var flag = 0;
+                var running = 0;
 
                 foreach (var i in items)
                 {
                     i.Update(gameTime);
                     if (i.Enabled)
-                        flag++;
+                        running++;
                 }
 
                 // The largest particle delay is 1500 ms, so the effect can outlast the overlay
                 // timer. Only the particles decide when it ends.
-                enabled = flag > 0;
+                enabled = running > 0;
 
                 if (!enabled)
                 {
