@@ -90,9 +90,9 @@ namespace CashSpin.Reels
             }
             else
             {
-                int spread = (int)Position.Y + index * ReelInfo.Height;
-                if (index == 0) spread += ReelInfo.Height;
-                return spread;
+                int y = (int)Position.Y + index * ReelInfo.Height;
+                if (index == 0) y += ReelInfo.Height;
+                return y;
             }
         }
 
@@ -191,7 +191,6 @@ namespace CashSpin.Reels
                     spinningFlag = false;
                     speed = 20;
                     distance = 0;
-                    virtualReel.SpinPosition = stopValue;
 
                     // The stop sound plays only if this column has not already stopped and the
                     // whole machine is not marked stopped.
@@ -233,8 +232,6 @@ namespace CashSpin.Reels
 
         public override void Draw(SpriteBatch spriteBatch)
         {
-            Rectangle spread = new Rectangle(0, virtualReel.SpinPosition, ReelInfo.Width, ReelInfo.Height*ReelInfo.ReelCount);
-
             Rectangle r = new Rectangle((int)this.position.X,
                 (int)this.position.Y - ReelInfo.Height*2, ReelInfo.Width, ReelInfo.Height*ReelInfo.ReelCount);
 

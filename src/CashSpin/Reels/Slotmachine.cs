@@ -268,18 +268,16 @@ namespace CashSpin.Reels
 
 			if (slotState == SlotMachineState.Spinning) {
 
-				bool reelsStopped = false;
+				bool reelTurning = false;
 
 				foreach (SlotLine line in slotLines) {
 					if (!line.Stopped) {
-						reelsStopped = true;
+						reelTurning = true;
 						break;
 					}
 				}
 
-				// reelsStopped is true while any reel is still turning, so this branch means all
-				// reels have stopped.
-				if (!reelsStopped) {
+				if (!reelTurning) {
 
 					// The teaser and reel-run sounds are stopped only once per spin. Start clears
 					// reelrunstopped again.
@@ -566,7 +564,6 @@ namespace CashSpin.Reels
 
 				payLines.WheelWin = 0;
 				// calculate win and scatter count
-				payLines.Einsatz = Player.Logic.Einsatz;
 				stopValues.Generate (PARSheet, feature, false, false);
 				scatterCount = stopValues.ScatterCount;
 				payLines.CalculateWinning (stopValues);

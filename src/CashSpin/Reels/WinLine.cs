@@ -135,11 +135,11 @@ namespace CashSpin.Reels
 		/// </summary>
 		protected void DrawLine(SpriteBatch batch)
 		{
-			Vector2 a = LinePositions.Position(line.Line);
+			Vector2 position = LinePositions.Position(line.Line);
 			SpriteBatchExtension.Begin(batch);
 			try
 			{
-				batch.Draw(textureLine, a, FadeColor * 0.8f);
+				batch.Draw(textureLine, position, FadeColor * 0.8f);
 			}
 			finally
 			{
@@ -149,7 +149,7 @@ namespace CashSpin.Reels
 			SpriteBatchExtension.Begin(batch, SpriteSortMode.Deferred, BlendState.Additive);
 			try
 			{
-				batch.Draw(textureLine, a, FadeColor * 0.5f);
+				batch.Draw(textureLine, position, FadeColor * 0.5f);
 			}
 			finally
 			{

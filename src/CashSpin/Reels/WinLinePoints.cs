@@ -136,8 +136,8 @@ namespace CashSpin.Reels
 				int y = 124;
 				for (int i = 0; i < 10; i++)
 				{
-					spriteBatch.Draw(texture, new Vector2(12f, y + OffsetMap[i]), SrcRect(PosIndexMap[i], !disabled[PosIndexMap[i]]), FadeColor);
-					spriteBatch.Draw(texture, new Vector2(1242f, y + OffsetMap[i]), SrcRect(PosIndexMapRight[i], !disabled[PosIndexMapRight[i]]), FadeColor);
+					spriteBatch.Draw(texture, new Vector2(leftX, y + OffsetMap[i]), SrcRect(PosIndexMap[i], !disabled[PosIndexMap[i]]), FadeColor);
+					spriteBatch.Draw(texture, new Vector2(rightX, y + OffsetMap[i]), SrcRect(PosIndexMapRight[i], !disabled[PosIndexMapRight[i]]), FadeColor);
 				}
 			}
 			finally
@@ -155,9 +155,9 @@ namespace CashSpin.Reels
 		{
 			if (enabled)
 			{
-				return new Rectangle(0, index * 24, 26, 24);
+				return new Rectangle(0, index * itemHeight, itemWidth, itemHeight);
 			}
-			return new Rectangle(0, index * 24 + 240, 26, 24);
+			return new Rectangle(0, index * itemHeight + 240, itemWidth, itemHeight);
 		}
 	}
 }

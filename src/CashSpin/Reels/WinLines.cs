@@ -50,7 +50,7 @@ namespace CashSpin.Reels
 
 		private bool abortFinished;
 
-		private const string timerName = "winline_duration";
+		private const string timerDuration = "winline_duration";
 
 		private const string timerFinished = "winline_finished";
 
@@ -88,10 +88,10 @@ namespace CashSpin.Reels
 			// slot machine.
 			this.slotmachine = (Slotmachine)parent;
 			winSound = new WinSound(manager);
-			Timers.AddTimer("winline_duration", TimeSpan.FromSeconds(1.0));
+			Timers.AddTimer(timerDuration, TimeSpan.FromSeconds(1.0));
 			// Started with the real duration in PlayWinSound; the 400 ms abort_wait delays the
 			// finish after an abort.
-			Timers.AddTimer("winline_finished", TimeSpan.Zero);
+			Timers.AddTimer(timerFinished, TimeSpan.Zero);
 			Timers.AddTimer("abort_wait", TimeSpan.FromMilliseconds(400.0));
 			InitWinLines(payLines, slotmachine.SlotLines);
 			ManualLoading = true;
@@ -113,7 +113,7 @@ namespace CashSpin.Reels
 				}
 				// Finishing runs once per play: abortFinished blocks repeats until PlayAnimation
 				// clears it.
-				if (Timers.CheckTimerState("winline_finished") || aborted)
+				if (Timers.CheckTimerState(timerFinished) || aborted)
 				{
 					if (!abortFinished)
 					{
@@ -127,7 +127,7 @@ namespace CashSpin.Reels
 						{
 							// Forces the finished timer state so the natural and aborted paths
 							// look alike afterwards.
-							Timers.SetTimerState("winline_finished");
+							Timers.SetTimerState(timerFinished);
 						}
 						DoAnimationFinished();
 						aborted = false;
@@ -135,7 +135,7 @@ namespace CashSpin.Reels
 						return;
 					}
 				}
-				if (Timers.CheckTimer("winline_duration"))
+				if (Timers.CheckTimer(timerDuration))
 				{
 					// Once looping with noLooping set, the current line stays lit and no further
 					// lines advance.
@@ -156,7 +156,6 @@ namespace CashSpin.Reels
 					// walking the lines again.
 					if (lineIndex >= drawList.Count)
 					{
-						lineIndex--;
 						lineIndex = -1;
 						drawList[0].Start();
 						loop = true;
@@ -267,18 +266,18 @@ namespace CashSpin.Reels
 
 		public void PlayWinSound(bool feature)
 		{
-			float num = WinLineHelper.WinAnimationDuration(payLines);
+			float duration = WinLineHelper.WinAnimationDuration(payLines);
 			// The finish fires 600 ms after the win animation duration, e.g. 2400 ms becomes 3000
 			// ms.
-			Timers.StartTimer("winline_finished", TimeSpan.FromMilliseconds(num + 600f));
+			Timers.StartTimer(timerFinished, TimeSpan.FromMilliseconds(duration + 600f));
 			payLines.CalcTotalWin();
-			winSound.PlayWinSound(num, num >= 3000f, payLines.MaxWinCount > 4, payLines.ScatterWin, feature, payLines.WinAlert);
+			winSound.PlayWinSound(duration, duration >= 3000f, payLines.MaxWinCount > 4, payLines.ScatterWin, feature, payLines.WinAlert);
 		}
 
 		public void StopAnimation()
 		{
 			active = false;
-			manager.Timer.StopTimer("winline_duration");
+			manager.Timer.StopTimer(timerDuration);
 			for (int i = 0; i < drawList.Count; i++)
 			{
 				if (drawList[i].Visible && drawList[i].State != WidgetState.TransitionOff)
@@ -365,16 +364,16 @@ namespace CashSpin.Reels
 				{
 					if (lineIndex == drawList.Count - 1)
 					{
-						Timers.StartTimer("winline_duration", TimeSpan.FromMilliseconds(800.0));
+						Timers.StartTimer(timerDuration, TimeSpan.FromMilliseconds(800.0));
 					}
 					else
 					{
-						Timers.StartTimer("winline_duration", TimeSpan.FromMilliseconds(800.0));
+						Timers.StartTimer(timerDuration, TimeSpan.FromMilliseconds(800.0));
 					}
 				}
 				else
 				{
-					Timers.StartTimer("winline_duration", TimeSpan.FromMilliseconds(800.0));
+					Timers.StartTimer(timerDuration, TimeSpan.FromMilliseconds(800.0));
 				}
 			}
 			else if (!summary)
@@ -384,7 +383,7 @@ namespace CashSpin.Reels
 			}
 			else
 			{
-				Timers.StartTimer("winline_duration", TimeSpan.FromMilliseconds(800.0));
+				Timers.StartTimer(timerDuration, TimeSpan.FromMilliseconds(800.0));
 			}
 		}
 

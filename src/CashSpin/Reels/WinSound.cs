@@ -28,7 +28,7 @@ namespace CashSpin.Reels
 		public WinSound(IWidgetManager manager)
 		{
 			this.manager = manager;
-			manager.Timer.AddTimer("tmr_winsound", TimeSpan.Zero);
+			manager.Timer.AddTimer(timerName, TimeSpan.Zero);
 		}
 
 		public void PlayWinSound(double duration, bool big, bool fiveofakind, bool scatter, bool feature, bool winalert)
@@ -38,7 +38,7 @@ namespace CashSpin.Reels
 				assetName = "scatter_win";
 				manager.SoundManager.PlayMusic(assetName, loop: false);
 				// Scatter sounds stop 200 ms before the animation ends and play no stop sound.
-				manager.Timer.StartTimer("tmr_winsound", TimeSpan.FromMilliseconds(duration - 200.0));
+				manager.Timer.StartTimer(timerName, TimeSpan.FromMilliseconds(duration - 200.0));
 				needStop = false;
 			}
 			else
@@ -54,7 +54,7 @@ namespace CashSpin.Reels
 					stopAssetName = "creditstop";
 				}
 				// Credit rack stops 100 ms before the end, e.g. 2500 ms gives a 2400 ms timer.
-				manager.Timer.StartTimer("tmr_winsound", TimeSpan.FromMilliseconds(duration - 100.0));
+				manager.Timer.StartTimer(timerName, TimeSpan.FromMilliseconds(duration - 100.0));
 				if (!feature)
 				{
 					// The non-feature rack plays as a looping song at 0.45 volume; the feature
@@ -75,7 +75,7 @@ namespace CashSpin.Reels
 			if (enabled)
 			{
 				enabled = false;
-				manager.Timer.StopTimer("tmr_winsound");
+				manager.Timer.StopTimer(timerName);
 				if (needStop)
 				{
 					manager.SoundManager.PlayMusic(stopAssetName, loop: false);
@@ -97,7 +97,7 @@ namespace CashSpin.Reels
 		{
 			// Runs once: enabled is cleared on the first expiry, so the stop sound plays a single
 			// time.
-			if (enabled && manager.Timer.CheckTimerState("tmr_winsound"))
+			if (enabled && manager.Timer.CheckTimerState(timerName))
 			{
 				if (needStop)
 				{
