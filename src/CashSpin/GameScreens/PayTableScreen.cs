@@ -39,11 +39,11 @@ namespace CashSpin.GameScreens
     public static int[] TextLineOffset = new int[12] { 38, 38, 38, 38, 38, 38, 38, 38, 38, 38, 38, 38 };
 
     /// <summary>
-    /// Copies Position[a]; a must be 0..7 or the array access throws.
+    /// Copies Position[index]; index must be 0..7 or the array access throws.
     /// </summary>
-    public static Vector2 TextPosition(int a)
+    public static Vector2 TextPosition(int index)
     {
-      return new Vector2(PayTableHelper.Position[a].X, PayTableHelper.Position[a].Y);
+      return PayTableHelper.Position[index];
     }
 
     public static string FormatPayout(int payout, SpriteFont font)
@@ -89,8 +89,8 @@ namespace CashSpin.GameScreens
     {
       this.ManualLoading = true;
       this.player = player;
-      this.Width = 1280;
-      this.Height = 768;
+      this.Width = SpriteBatchExtension.VirtualWidth;
+      this.Height = SpriteBatchExtension.VirtualHeight;
       this.TopLeft = new Vector2(0.0f, 0.0f);
       manager.CreateContent("paytable", "Content");
      
@@ -114,8 +114,8 @@ namespace CashSpin.GameScreens
 
     public override void UnLoadContent()
     {
-      this.sheet = (Texture2D) null;
-      this.texture_font = (Texture2D) null;
+      this.sheet = null;
+      this.texture_font = null;
       base.UnLoadContent();
     }
 
@@ -124,7 +124,7 @@ namespace CashSpin.GameScreens
       SpriteBatchExtension.Begin(spriteBatch);
       try
       {
-        spriteBatch.Draw(this.sheet, this.Position, new Rectangle?(this.SourceRect(0)), color);
+        spriteBatch.Draw(this.sheet, this.Position, this.SourceRect(0), color);
         switch (this.pageIndex)
         {
           case 0:
@@ -250,7 +250,7 @@ namespace CashSpin.GameScreens
     public void ShowPayTable()
     {
       this.pageIndex = 0;
-      this.UpdatePayOut((float) this.player.Einsatz);
+      this.UpdatePayOut(this.player.Einsatz);
       this.TopLeft = new Vector2(0.0f, 620f);
       this.animation.Start(TimeSpan.FromMilliseconds(200.0), 1);
       this._state = 0;
@@ -268,7 +268,7 @@ namespace CashSpin.GameScreens
 
     public void UpdatePayTable()
     {
-      this.UpdatePayOut((float) this.player.Einsatz);
+      this.UpdatePayOut(this.player.Einsatz);
     }
 
     /// <summary>
@@ -279,16 +279,15 @@ namespace CashSpin.GameScreens
     {
       for (int index = this.text.GetLowerBound(0); index <= this.text.GetUpperBound(0); ++index)
       {
-          // Always uses the multiplier for count 3, whatever the variable name says.
-          int FourOfAKind = (int)(OddsTable.GetMultiplier((SlotSymbol)this.symbol_map[index], 3) * value);
-          this.text[index] = FourOfAKind.ToString();
+          int payout = (int)(OddsTable.GetMultiplier((SlotSymbol)this.symbol_map[index], 3) * value);
+          this.text[index] = payout.ToString();
       }
     }
 
-    protected void DrawScore(SpriteBatch batch, int a, int b, Color color)
+    protected void DrawScore(SpriteBatch batch, int row, int group, Color color)
     {
-      Vector2 pos = PayTableHelper.TextPosition(a) + this.Position;
-      this.DrawText(batch, pos, this.text[a], -3);
+      Vector2 pos = PayTableHelper.TextPosition(row) + this.Position;
+      this.DrawText(batch, pos, this.text[row], -3);
     }
 
     /// <summary>
@@ -299,21 +298,21 @@ namespace CashSpin.GameScreens
     {
       int width = this.texture_font.Width / 10;
       int height = this.texture_font.Height;
-      int num = 0;
+      int textWidth = 0;
       // Total width is length times (glyph width + spacing). Example: 3 digits of width 30 with
       // spacing -3 give 81, so drawing starts 40 px left of pos.
       for (int index = 0; index < s.Length; ++index)
       {
-        num += width;
+        textWidth += width;
         if (index < s.Length)
-          num += spacing;
+          textWidth += spacing;
       }
-      pos.X = pos.X - (float) (num / 2);
+      pos.X -= textWidth / 2;
       foreach (char ch in s)
       {
         Rectangle rectangle = new Rectangle(int.Parse(Convert.ToString(ch)) * width, 0, width, height);
-        batch.Draw(this.texture_font, pos, new Rectangle?(rectangle), Color.White);
-        pos.X += (float) (width + spacing);
+        batch.Draw(this.texture_font, pos, rectangle, Color.White);
+        pos.X += width + spacing;
       }
     }
 

@@ -112,8 +112,8 @@ namespace CashSpin.Objects
 				int previousIndex = animationIndex;
 				// Frame comes from total time, e.g. 1.3 s at 10 fps over 8 frames gives frame 13 %
 				// 8 = 5. A frame count of zero throws.
-				animationIndex = (int)(time * (float)animationFramesPerSecond) % animationFrameCount;
-				totalAnimationFrames += (int)((time * (float)animationFramesPerSecond / (float)AnimationFrameCount));
+				animationIndex = (int)(time * animationFramesPerSecond) % animationFrameCount;
+				totalAnimationFrames += (int)(time * animationFramesPerSecond / AnimationFrameCount);
 				if (animationType == AnimationType.RunOnce)
 				{
 					// A Once animation ends when the index wraps to a lower value, then shows

@@ -155,7 +155,7 @@ namespace CashSpin.Objects
 
                 // center is relative to the box and drops 12 pixels below the true middle; the
                 // text helpers place text from it.
-                this.center = new Vector2((float)(this.Width / 2), (float)(this.Height / 2+12));
+                this.center = new Vector2(this.Width / 2, this.Height / 2+12);
 
                 this.FadeInTransition(TimeSpan.FromMilliseconds(200));
             // Focus is saved before this box takes it so that hiding can give it back.
@@ -181,7 +181,7 @@ namespace CashSpin.Objects
         {
             // Does nothing while hidden or still fading, so OnClose fires at most once per shown
             // dialog.
-            if (!(!this.Visible || this.InTransition))
+            if (this.Visible && !this.InTransition)
             {
                     this.FadeOutTransition(TimeSpan.FromMilliseconds(200));
 
@@ -218,28 +218,28 @@ namespace CashSpin.Objects
         {
             // CanClose starts true, so with no handler attached, closing depends only on the
             // timer.
-            DialogBoxEventArgs dialogBoxEventArgs = new DialogBoxEventArgs();
-            dialogBoxEventArgs.DialogType = this.type;
-            dialogBoxEventArgs.CanClose = true;
+            DialogBoxEventArgs args = new DialogBoxEventArgs();
+            args.DialogType = this.type;
+            args.CanClose = true;
             if (this.OnCanClose != null)
             {
-                this.OnCanClose(this, dialogBoxEventArgs);
+                this.OnCanClose(this, args);
             }
-            return dialogBoxEventArgs.CanClose;
+            return args.CanClose;
         }
         protected void DrawCenteredText(SpriteBatch batch, string text, SpriteFont f, Color color)
         {
-            Vector2 vector = TextHelper.CenterText(text, f, this.Bounds);
-            TextHelper.DrawTextEx(batch, f, text, new Vector2(this.Position.X + this.center.X, vector.Y), TextAlignment.taCenter, 1f, color);
+            Vector2 centered = TextHelper.CenterText(text, f, this.Bounds);
+            TextHelper.DrawTextEx(batch, f, text, new Vector2(this.Position.X + this.center.X, centered.Y), TextAlignment.taCenter, 1f, color);
         }
         protected void DrawCenteredText(SpriteBatch batch, string[] text, int linespace, SpriteFont f, Color color)
         {
-            Vector2 vector = TextHelper.CenterText(text, f, linespace, this.Bounds);
-            TextHelper.DrawTextMultiline(batch, f, text, linespace, new Vector2(this.Position.X + this.center.X + 3f, vector.Y + 5f), TextAlignment.taCenter, 1f, color);
+            Vector2 centered = TextHelper.CenterText(text, f, linespace, this.Bounds);
+            TextHelper.DrawTextMultiline(batch, f, text, linespace, new Vector2(this.Position.X + this.center.X + 3f, centered.Y + 5f), TextAlignment.taCenter, 1f, color);
         }
         protected void DrawText(SpriteBatch batch, string text, int y, SpriteFont f, Color color)
         {
-            TextHelper.DrawTextEx(batch, f, text, this.Position + new Vector2(this.center.X, (float)y), TextAlignment.taCenter, 1f, color);
+            TextHelper.DrawTextEx(batch, f, text, this.Position + new Vector2(this.center.X, y), TextAlignment.taCenter, 1f, color);
         }
         protected void DrawText(SpriteBatch batch, string text, Vector2 p, SpriteFont f, Color color)
         {
@@ -247,7 +247,7 @@ namespace CashSpin.Objects
         }
         protected void DrawText(SpriteBatch batch, string[] text, int linespace, int y, SpriteFont f, Color color)
         {
-            TextHelper.DrawTextMultiline(batch, f, text, linespace, this.Position + new Vector2(this.center.X, (float)y), TextAlignment.taCenter, 1f, color);
+            TextHelper.DrawTextMultiline(batch, f, text, linespace, this.Position + new Vector2(this.center.X, y), TextAlignment.taCenter, 1f, color);
         }
         protected void DrawElement(SpriteBatch batch, DialogElement element, int y, Color color)
         {

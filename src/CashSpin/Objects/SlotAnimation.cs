@@ -115,13 +115,13 @@ namespace CashSpin.Objects
 						{
 							// Offset keeps a scaled sprite centred; e.g. Width 100 at scale 0.5
 							// gives X offset 25, and at 2 gives -50.
-							scaleOffset.X = (float)(Width / 2) - (float)Width * Scale / 2f;
-							scaleOffset.Y = (float)(Height / 2) - (float)Height * Scale / 2f;
+							scaleOffset.X = Width / 2 - Width * Scale / 2f;
+							scaleOffset.Y = Height / 2 - Height * Scale / 2f;
 						}
 						else
 						{
-							scaleOffset.X = -((float)Width * Scale / 2f - (float)(Width / 2));
-							scaleOffset.Y = -((float)Height * Scale / 2f - (float)(Height / 2));
+							scaleOffset.X = -(Width * Scale / 2f - Width / 2);
+							scaleOffset.Y = -(Height * Scale / 2f - Height / 2);
 						}
 					}
 					else
@@ -161,7 +161,7 @@ namespace CashSpin.Objects
 					{
 						elapsedTime += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 						// The frame step uses integer division: 12 fps gives 83 ms per frame.
-						if (elapsedTime >= (float)(1000 / animationFramesPerSecond))
+						if (elapsedTime >= 1000 / animationFramesPerSecond)
 						{
 							animationIndex++;
 							// The last frame index is never shown; looping jumps back to LoopAt

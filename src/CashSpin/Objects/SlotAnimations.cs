@@ -70,7 +70,6 @@ namespace CashSpin.Objects
                         }
 
                         // if animation is there or was there, light should stay
-                        ani = animations[line, slot];
                         // Keeps the slot light drawn while an animation is active, unless the line
                         // already reports the light on. No batch is begun here, so DrawLight
                         // begins its own.

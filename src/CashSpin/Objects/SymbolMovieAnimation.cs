@@ -52,13 +52,13 @@ namespace CashSpin.Objects {
         /// one instance leaves the other still holding the same sheet.
         /// </summary>
         public SymbolMovieAnimation Clone() {
-            SymbolMovieAnimation newsma = new SymbolMovieAnimation(sheetName, animationFrameCount, animationFramesPerSecond, SlotAniType);
-            newsma.sheet = sheet;
-            newsma.Width = Width;
-            newsma.Height = Height;
-            newsma.isLoaded = true;
+            SymbolMovieAnimation clone = new SymbolMovieAnimation(sheetName, animationFrameCount, animationFramesPerSecond, SlotAniType);
+            clone.sheet = sheet;
+            clone.Width = Width;
+            clone.Height = Height;
+            clone.isLoaded = true;
 
-            return newsma;
+            return clone;
         }
 
         public override void Draw(SpriteBatch spriteBatch, Vector2 drawPosition, float scale, bool batch) {

@@ -59,21 +59,21 @@ namespace CashSpin.Objects
         {
             if (enabled)
                 spriteBatch.Draw(slotmachine.SheetSymbols.Texture, position,
-                    slotmachine.SheetSymbols.SourceRectangle(11), Color * (float)(timer.Position));
+                    slotmachine.SheetSymbols.SourceRectangle(11), Color * timer.Position);
         }
 
         public  void Draw(SpriteBatch spriteBatch, Vector2 dp, Rectangle sourceRect)
         {
             if (enabled)
                 spriteBatch.Draw(slotmachine.SheetSymbols.Texture, dp,
-                    sourceRect, Color * (float)(timer.Position));
+                    sourceRect, Color * timer.Position);
         }
 
         public void Draw(SpriteBatch spriteBatch, Vector2 dp, Rectangle sourceRect, float scale)
         {
             if (enabled)
                 spriteBatch.Draw(slotmachine.SheetSymbols.Texture, dp,
-                    sourceRect, Color * (float)(timer.Position), 0.0f, Vector2.Zero, scale, SpriteEffects.None,0.0f);
+                    sourceRect, Color * timer.Position, 0.0f, Vector2.Zero, scale, SpriteEffects.None,0.0f);
         }
 
         /// <summary>

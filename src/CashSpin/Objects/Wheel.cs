@@ -35,7 +35,7 @@ namespace CashSpin.Objects
 		{
 			get
 			{
-				return String.Format("{0:0,0.00}", (float)JackpotValue / 100f);
+				return String.Format("{0:0,0.00}", JackpotValue / 100f);
 			}
 		}
 		public bool JackpotWon
@@ -358,15 +358,15 @@ namespace CashSpin.Objects
 				}
 
 				part_rot = 0;
-				// Rim pegs every 3 degrees; num cycles 2,3,0,1 so one of four (one per 12-degree
-				// segment) uses the left half of the sprite and gets the stopper glow.
-				int num = 2;
+				// Rim pegs every 3 degrees; pegInSegment cycles 2,3,0,1 so one of four (one per
+				// 12-degree segment) uses the left half of the sprite and gets the stopper glow.
+				int pegInSegment = 2;
 				for (int i = 0; i <= pts.GetUpperBound(0); i++)
 				{
 					int sheetPartWidth = sheet.SourceRectangle(3).Width;
 					int sheetPartHeight = sheet.SourceRectangle(3).Height;
 					Rectangle sheetRect = sheet.SourceRectangle(3);
-					Rectangle atl = new Rectangle(sheetRect.X + (num != 0 ? sheetPartWidth / 2 : 0) , 
+					Rectangle atl = new Rectangle(sheetRect.X + (pegInSegment != 0 ? sheetPartWidth / 2 : 0) , 
 						sheetRect.Y , 
 						sheetPartWidth / 2, 
 						sheetPartHeight);
@@ -381,7 +381,7 @@ namespace CashSpin.Objects
 						SpriteEffects.None,
 						0f);
 
-					if (num == 0)
+					if (pegInSegment == 0)
 					{
 						if (stopperLights.Enabled)
 						{
@@ -399,16 +399,16 @@ namespace CashSpin.Objects
 					}
 
 					part_rot += MathHelper.ToRadians(3);
-					num++;
-					if (num >= 4)
+					pegInSegment++;
+					if (pegInSegment >= 4)
 					{
-						num = 0;
+						pegInSegment = 0;
 					}
 				}
 
 				spriteBatch.Draw(
 						sheet.Texture, 
-						new Rectangle(0 , 0 , 1280, 768),
+						manager.ScreenRect,
 						sheet.SourceRectangle(0) , 
 						FadeColor);
 				

@@ -124,12 +124,12 @@ namespace CashSpin.Objects
 			// touches none; the push runs against the drag direction so it flicks the correct way.
 			while(Collision(pt, out distance))
 			{
-				float v = Math.Max(0.1f, distance/2f);
+				float step = Math.Max(0.1f, distance/2f);
 				if (dir > 0)
 				{
-					v *= -1;
+					step *= -1;
 				}
-				rot += MathHelper.ToRadians(v);
+				rot += MathHelper.ToRadians(step);
 			}
 		}
 
@@ -170,7 +170,7 @@ namespace CashSpin.Objects
 
 			bool intersect = false;
 			sphere.Intersects(ref point, out intersect);
-			if (intersect == true)
+			if (intersect)
 			{
 				float width = Math.Abs(toTest.X - centre.X);
 				float height = Math.Abs(toTest.Y - centre.Y);

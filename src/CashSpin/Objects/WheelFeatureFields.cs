@@ -91,7 +91,7 @@ namespace CashSpin.Objects
         }
         public override void LoadContent (ContentManager content)
         {
-            if ((this.CanLoadContent))
+            if (this.CanLoadContent)
             {
                 this.texture = content.Load<Texture2D>("Games/Cash/Textures/Feature/top_bonus_feature");
                 this.texture_animation = content.Load<Texture2D>("Games/Cash/Textures/Feature/top_freegames_blink");

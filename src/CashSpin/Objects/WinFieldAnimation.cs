@@ -22,7 +22,7 @@ namespace CashSpin.Objects
         private AlphaTestEffect alphaEffect;
 
         private int _state = -1;
-        private int _m_state = -1;
+        private int _moveState = -1;
 
         private GraphicsDevice device;
         
@@ -59,7 +59,7 @@ namespace CashSpin.Objects
             // origin, before the field is moved off-screen to y = -192.
             text.TopLeft = Position + new Vector2(546, 56);
 
-            TopLeft = new Vector2(manager.ScreenRect.Width / 2 - Width / 2, (float)-192);
+            TopLeft = new Vector2(manager.ScreenRect.Width / 2 - Width / 2, -192);
 
             base.AfterLoadContent();
         }
@@ -84,7 +84,7 @@ namespace CashSpin.Objects
             text.AnimateValue(value, time);
             animation.Start(TimeSpan.FromMilliseconds(1800), 1);
             _state = 0;
-            _m_state = 0;
+            _moveState = 0;
             Visible = true;
             text.Visible = true;
             animation_move.Start(TimeSpan.FromMilliseconds(200), -1);
@@ -179,7 +179,7 @@ namespace CashSpin.Objects
                 // Slide-in sequence. State 0 goes from y = 28-220·p to 28 as p falls over 200 ms,
                 // so it starts at -192. State 1 overshoots to y = 4 over 50 ms. State 2 settles
                 // from y = 4 to 8.
-                switch (_m_state)
+                switch (_moveState)
                 {
                     // animate up start
                     case 0:
@@ -187,12 +187,12 @@ namespace CashSpin.Objects
                         if (!animation_move.Enabled)
                         {
                             animation_move.Start(TimeSpan.FromMilliseconds(50d), 1);
-                            _m_state = 1;
+                            _moveState = 1;
                         }
                         else
                         {
                             TopLeft = new Vector2(manager.ScreenRect.Width / 2 - Width / 2,
-                                28 - 220 * (float)animation_move.Position);
+                                28 - 220 * animation_move.Position);
                         }
                     break;
 
@@ -201,14 +201,14 @@ namespace CashSpin.Objects
                         animation_move.Update(gameTime);
                         if (!animation_move.Enabled)
                         {
-                            _m_state = 2;
+                            _moveState = 2;
                             animation_move.Start(TimeSpan.FromMilliseconds(50d), -1);
                             
                         }
                         else
                         {
                             TopLeft = new Vector2(manager.ScreenRect.Width / 2 - Width / 2,
-                                28 - 24 * (float)animation_move.Position);
+                                28 - 24 * animation_move.Position);
                         }
                         break;
                     // animate back to default position
@@ -216,12 +216,12 @@ namespace CashSpin.Objects
                         animation_move.Update(gameTime);
                         if (!animation_move.Enabled)
                         {
-                            _m_state = -1;
+                            _moveState = -1;
                         }
                         else
                         {
                             TopLeft = new Vector2(manager.ScreenRect.Width / 2 - Width / 2,
-                                8 - 4 * (float)animation_move.Position);
+                                8 - 4 * animation_move.Position);
                         }
                         break;
                 }
