@@ -9,9 +9,9 @@ namespace RENNONEX.Core.Net
     public interface ICasinoClient
     {
         /// <summary>
-        /// Asks the service for num random numbers between min and max for the given user.
+        /// Asks the service for count random numbers between min and max for the given user.
         /// </summary>
-        bool QueryRandom(int min, int max, int num, int user, Action<CasinoClientResponse> response);
+        bool QueryRandom(int min, int max, int count, int user, Action<CasinoClientResponse> response);
 
         bool ApiLogin(string userID, string userName, string culture, Action<CasinoClientResponse> response);
         /// <summary>
